@@ -139,7 +139,7 @@ public class tLOObj : tButton
 	                    if( Mathf.Abs(delta.x) > 4.0f || Mathf.Abs(delta.y) > 4.0f)
 	                    {
 	                        tLOGameManager.Get().LockCheck();
-	                        m_state.SetMain((int)tButton.eState.TouchReleased);
+	                        m_state.SetMain((int)tButton.eState.DragReleased);
 	                        tLOGameManager.Get().m_mouseOnObj = null;
 	                    }
 

@@ -465,7 +465,7 @@ public class tGameControl : MonoBehaviour
         {
         }
         else if (m_gameType == tGameData.eGameType.LockOut ||
-                 m_gameType == tGameData.eGameType.WireIt)
+                 m_gameType == tGameData.eGameType.DownToTheWire)
         {
             bDoUpdate = true;
         }

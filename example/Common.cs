@@ -1,0 +1,78 @@
+// Builds the objects every scene shares (the CommonControl), with the fields their Awake reads set first.
+using UnityEngine;
+
+public static class Common
+{
+	public static void Build()
+	{
+		GameObject root = Make.Obj("CommonControl", null, 0, 0);
+		root.AddComponent<tCommonControl>();
+		tGlobals globals = root.AddComponent<tGlobals>();
+		globals.m_2DCamera = Make.Camera("2DCamera", root, 0, 0, -10, 320);
+		globals.m_2DCamera.cullingMask = 1 << tGameData.eLayerHUD;
+		globals.m_2DCamera.gameObject.AddComponent<CameraAspectScript>();
+
+		Make.Obj("Player", root, 0, 0).AddComponent<tPlayer>();
+		Make.Obj("GameData", root, 0, 0).AddComponent<tGameData>();
+		Make.Obj("Localization", root, 0, 0).AddComponent<tLocalization>();
+		Make.Obj("GameTime", root, 0, 0).AddComponent<tGameTime>();
+		tAudioElement complete = new tAudioElement();
+		complete.m_clip = new AudioClip { name = "puzzle_complete" };
+		Make.Obj("Sound", root, 0, 0).AddComponent<tSound>().m_sfxClips = new tAudioElement[] { complete };
+		Make.Obj("ButtonManager", root, 0, 0).AddComponent<tButtonManager>();
+
+		// Fade background sits just in front of the 2D camera, its text in front of that
+		tFade fade = Make.Obj("Fade", root, 0, 0).AddComponent<tFade>();
+		fade.m_background = Make.Obj("FadeBackground", fade.gameObject, 0, 0, -8);
+		fade.m_background.AddComponent<MeshRenderer>();
+		fade.m_text = Text("FadeText", fade.gameObject, 0, 0);
+		fade.m_text.transform.localPosition = new Vector3(0, 0, -9);
+
+		// tBorder places its bits at the reference screen size (960 x 640) from the centre: half that is the screen's edge
+		tBorder border = Make.Obj("Border", root, 0, 0).AddComponent<tBorder>();
+		border.transform.localScale = new Vector3(0.5f, 0.5f, 1);
+		string[] bits = { "CornerTL", "Top", "CornerTR", "Left", "Right", "CornerBL", "Bottom", "CornerBR", "BlankTop", "BlankBottom" };
+		border.m_bits = new GameObject[bits.Length];
+		for (int i = 0; i < bits.Length; i++)
+		{
+			border.m_bits[i] = Make.Obj(bits[i], border.gameObject, 0, 0);
+		}
+
+		tMessageBox box = Make.Obj("MessageBox", root, 0, 0, -6).AddComponent<tMessageBox>();
+		box.m_title = Text("MessageTitle", box.gameObject, 0, 80);
+		box.m_message = Text("MessageText", box.gameObject, 0, 20);
+		box.m_okButton = Make.Button("Ok", box.gameObject, 0, -80, 160, 50, "OK").gameObject;
+		box.m_yesButton = Make.Button("Yes", box.gameObject, -100, -80, 160, 50, "Yes").gameObject;
+		box.m_noButton = Make.Button("No", box.gameObject, 100, -80, 160, 50, "No").gameObject;
+
+		tPauseMenu pause = Make.Obj("PauseMenu", root, 0, 0, -5).AddComponent<tPauseMenu>();
+		pause.m_menuButtons = Make.Obj("PauseButtons", pause.gameObject, 0, 0);
+		Make.Button("Resume", pause.m_menuButtons, 0, 80, 240, 60, "Resume");
+		Make.Button("Restart", pause.m_menuButtons, 0, 0, 240, 60, "Restart");
+		Make.Button("Quit", pause.m_menuButtons, 0, -80, 240, 60, "Quit");
+		pause.m_nextButton = Make.Button("HelpNext", pause.gameObject, 380, -260, 140, 60, "Next").gameObject;
+
+		tGameHUDControl hud = Make.Obj("GameHUD", root, 0, 0, -4).AddComponent<tGameHUDControl>();
+		hud.m_timeText = Text("Time", hud.gameObject, -400, 280);
+		Make.Button("Pause", hud.gameObject, 430, 280, 60, 60, "II");
+		hud.m_wellDoneText = Text("WellDone", hud.gameObject, 0, 100);
+
+		Make.Obj("ProjectSettings", root, 0, 0).AddComponent<tProjectSettings>();
+		Make.Obj("Fuseboxx", root, 0, 0).AddComponent<tFuseboxx>();
+		Make.Obj("Conversations", root, 0, 0).AddComponent<tConversations>().m_conversationsFile = (TextAsset)Resources.Load("Conversations/conversations");
+		Make.Obj("Facebook", root, 0, 0).AddComponent<tFacebook>();
+		Make.Obj("EditBox", root, 0, 0).AddComponent<tEditBox>();
+		Make.Obj("DebugMenu", root, 0, 0).AddComponent<tDebugMenu>();
+
+		// All of it is 2D UI, seen (and clicked) through the 2D camera only
+		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+		{
+			t.gameObject.layer = tGameData.eLayerHUD;
+		}
+	}
+
+	static tWideText Text(string name, GameObject parent, float x, float y)
+	{
+		return Make.Text(name, parent, x, y, "").GetComponent<tWideText>();
+	}
+}

@@ -1,0 +1,62 @@
+// Small helpers the scene builders use to make objects the way a Unity scene file would hold them.
+using UnityEngine;
+
+public static class Make
+{
+	static GameObject s_prefabs;
+
+	public static GameObject Obj(string name, GameObject parent, float x, float y, float z = 0)
+	{
+		GameObject obj = new GameObject(name);
+		if (parent != null)
+		{
+			obj.transform.parent = parent.transform;
+		}
+		obj.transform.localPosition = new Vector3(x, y, z);
+		return obj;
+	}
+
+	public static GameObject Text(string name, GameObject parent, float x, float y, string text)
+	{
+		GameObject obj = Obj(name, parent, x, y);
+		obj.AddComponent<MeshRenderer>();
+		obj.AddComponent<TextMesh>().text = text;
+		obj.AddComponent<tWideText>();
+		return obj;
+	}
+
+	public static GameObject Box(string name, GameObject parent, float x, float y, float w, float h)
+	{
+		GameObject obj = Obj(name, parent, x, y);
+		obj.AddComponent<BoxCollider>().size = new Vector3(w, h, 1);
+		return obj;
+	}
+
+	public static tButton Button(string name, GameObject parent, float x, float y, float w, float h, string caption = null)
+	{
+		tButton button = Box(name, parent, x, y, w, h).AddComponent<tButton>();
+		if (caption != null)
+		{
+			button.m_textMesh = Text("Text", button.gameObject, 0, 0, caption).GetComponent<tWideText>();
+		}
+		return button;
+	}
+
+	// Prefabs sit under an inactive holder, so they never run themselves
+	public static GameObject Prefab(string name)
+	{
+		if (s_prefabs == null)
+		{
+			s_prefabs = new GameObject("Prefabs");
+			s_prefabs.active = false;
+		}
+		return Obj(name, s_prefabs, 0, 0);
+	}
+
+	public static Camera Camera(string name, GameObject parent, float x, float y, float z, float orthoSize)
+	{
+		Camera camera = Obj(name, parent, x, y, z).AddComponent<Camera>();
+		camera.orthographicSize = orthoSize;
+		return camera;
+	}
+}
