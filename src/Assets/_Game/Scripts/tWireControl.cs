@@ -43,6 +43,12 @@ public class tWireControl : tGameControl
 
     void AddNewObject(tButton button)
     {
+        tButton newObj = (tButton)Instantiate(button);
+        newObj.transform.parent = tWireGridManager.Get().m_objsLayer.transform;
+        newObj.name = "newObj";
+        tButtonManager.Get().m_mouseOnObj = newObj;
+        button.SetDragging(false);
+        newObj.SetDragging(true);
     }
 
     public override string CreateSaveBuffer()
