@@ -47,8 +47,11 @@ public class MapTests
 		Start("MapScreen1LiftShaft");
 		Run("frames 40");
 		Assert.Contains("text Bubble1: hq: Agent? The lift has stopped", m_output.ToString());
-		Taps(2);
+		// A chapter button during the conversation only moves it on, as any tap does
+		Run("click 330 35", "frames 5");
+		Taps(1);
 		Assert.Contains("text Bubble2: agent: I see wires", m_output.ToString());
+		Assert.Equal(tGameData.eChapter.LiftShaft, tPlayer.Get().GetCurrentChapter());
 
 		tLevelButton[] listed = tLevelSelectControl.Get().m_scrollList.m_scrollObject.GetComponentsInChildren<tLevelButton>();
 		Assert.Equal(2, listed.Length);

@@ -441,7 +441,7 @@ public class tMapScreenCommon : MonoBehaviour
 		tGameData.eChapter chapter = (tGameData.eChapter)button.m_ID;
 		
 		// Do nothing if the currently loaded chapter was clicked.
-		if (chapter != tPlayer.Get().GetCurrentChapter())
+		if (chapter != tPlayer.Get().GetCurrentChapter() && m_state.GetMain() == (int)eState.Open)
 		{
 			// Deactivate lines, causes a line glitch if we don't.
 			ShowMapLines(false);
