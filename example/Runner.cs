@@ -27,10 +27,6 @@ public static class Runner
 		}
 		Host.Build(Common.Build);
 		Host.Frame();
-		if (tPlayer.Get().GetCurrentChapter() == tGameData.eChapter.None)
-		{
-			tPlayer.Get().SetCurrentChapter(tGameData.eChapter.LiftShaft);
-		}
 		tGlobals.Get().m_editorRootPath = Path.GetFullPath(Path.Combine(prefs, "edited")) + "/";
 		for (int i = 0; i < (int)tGameData.eGameType.Max; i++)
 		{
@@ -41,6 +37,10 @@ public static class Runner
 				tGlobals.Get().m_levelNum = level;
 				tGlobals.Get().m_bGetEditingFlagFromGlobals = true;
 				tGlobals.Get().m_bEditing = edit;
+				if (tPlayer.Get().GetCurrentChapter() == tGameData.eChapter.None)
+				{
+					tPlayer.Get().SetCurrentChapter(tGameData.eChapter.LiftShaft);
+				}
 			}
 		}
 		Application.LoadLevel(scene);
