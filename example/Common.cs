@@ -41,16 +41,16 @@ public static class Common
 		tMessageBox box = Make.Obj("MessageBox", root, 0, 0, -6).AddComponent<tMessageBox>();
 		box.m_title = Text("MessageTitle", box.gameObject, 0, 80);
 		box.m_message = Text("MessageText", box.gameObject, 0, 20);
-		box.m_okButton = Make.Button("Ok", box.gameObject, 0, -80, 160, 50, "OK").gameObject;
-		box.m_yesButton = Make.Button("Yes", box.gameObject, -100, -80, 160, 50, "Yes").gameObject;
-		box.m_noButton = Make.Button("No", box.gameObject, 100, -80, 160, 50, "No").gameObject;
+		box.m_okButton = Localized(Make.Button("Ok", box.gameObject, 0, -80, 160, 50, "OK"), "msg_ok");
+		box.m_yesButton = Localized(Make.Button("Yes", box.gameObject, -100, -80, 160, 50, "Yes"), "msg_yes");
+		box.m_noButton = Localized(Make.Button("No", box.gameObject, 100, -80, 160, 50, "No"), "msg_no");
 
 		tPauseMenu pause = Make.Obj("PauseMenu", root, 0, 0, -5).AddComponent<tPauseMenu>();
 		pause.m_menuButtons = Make.Obj("PauseButtons", pause.gameObject, 0, 0);
-		Make.Button("Resume", pause.m_menuButtons, 0, 80, 240, 60, "Resume");
-		Make.Button("Restart", pause.m_menuButtons, 0, 0, 240, 60, "Restart");
-		Make.Button("Quit", pause.m_menuButtons, 0, -80, 240, 60, "Quit");
-		pause.m_nextButton = Make.Button("HelpNext", pause.gameObject, 380, -260, 140, 60, "Next").gameObject;
+		Localized(Make.Button("Resume", pause.m_menuButtons, 0, 80, 240, 60, "Resume"), "pause_resume");
+		Localized(Make.Button("Restart", pause.m_menuButtons, 0, 0, 240, 60, "Restart"), "pause_restart");
+		Localized(Make.Button("Quit", pause.m_menuButtons, 0, -80, 240, 60, "Quit"), "pause_quit");
+		pause.m_nextButton = Localized(Make.Button("HelpNext", pause.gameObject, 380, -260, 140, 60, "Next"), "help_next");
 
 		tGameHUDControl hud = Make.Obj("GameHUD", root, 0, 0, -4).AddComponent<tGameHUDControl>();
 		hud.m_timeText = Text("Time", hud.gameObject, -400, 280);
@@ -69,6 +69,13 @@ public static class Common
 		{
 			t.gameObject.layer = tGameData.eLayerHUD;
 		}
+	}
+
+	// The caption shows the string of that key in the chosen language
+	public static GameObject Localized(tButton button, string key)
+	{
+		button.m_textMesh.gameObject.AddComponent<tLocalizedString>().m_stringID = key;
+		return button.gameObject;
 	}
 
 	static tWideText Text(string name, GameObject parent, float x, float y)
