@@ -11,6 +11,8 @@ public static class Common
 		globals.m_2DCamera = Make.Camera("2DCamera", root, 0, 0, -10, 320);
 		globals.m_2DCamera.cullingMask = 1 << tGameData.eLayerHUD;
 		globals.m_2DCamera.gameObject.AddComponent<CameraAspectScript>();
+		MipMapBiasScript.TextureAndMipMapBias hudBias = new MipMapBiasScript.TextureAndMipMapBias { m_Texture = new Texture2D { name = "hud" }, m_MipMapBias = -0.5f };
+		globals.m_2DCamera.gameObject.AddComponent<MipMapBiasScript>().m_MipMapBiasEntries = new[] { hudBias };
 
 		Make.Obj("Player", root, 0, 0).AddComponent<tPlayer>();
 		Make.Obj("GameData", root, 0, 0).AddComponent<tGameData>();
@@ -37,6 +39,11 @@ public static class Common
 		{
 			border.m_bits[i] = Make.Obj(bits[i], border.gameObject, 0, 0);
 		}
+		// The frame's edges reach 4 px into the screen: thin colliders there, so look shows where they lie
+		Edge(border.m_bits[1], 0, -2, 960, 4);
+		Edge(border.m_bits[6], 0, 2, 960, 4);
+		Edge(border.m_bits[3], 2, 0, 4, 640);
+		Edge(border.m_bits[4], -2, 0, 4, 640);
 
 		tMessageBox box = Make.Obj("MessageBox", root, 0, 0, -6).AddComponent<tMessageBox>();
 		box.m_title = Text("MessageTitle", box.gameObject, 0, 80);
@@ -51,11 +58,15 @@ public static class Common
 		Localized(Make.Button("Restart", pause.m_menuButtons, 0, 0, 240, 60, "Restart"), "pause_restart");
 		Localized(Make.Button("Quit", pause.m_menuButtons, 0, -80, 240, 60, "Quit"), "pause_quit");
 		pause.m_nextButton = Localized(Make.Button("HelpNext", pause.gameObject, 380, -260, 140, 60, "Next"), "help_next");
+		pause.m_nextButton.AddComponent<ScreenAnchor>();
 
 		tGameHUDControl hud = Make.Obj("GameHUD", root, 0, 0, -4).AddComponent<tGameHUDControl>();
+		// Time and pause keep to the top corners; well done sits at (0, 100) on a 3:2 screen, where tAnchor doubles its position
 		hud.m_timeText = Text("Time", hud.gameObject, -400, 280);
-		Make.Button("Pause", hud.gameObject, 430, 280, 60, 60, "II");
-		hud.m_wellDoneText = Text("WellDone", hud.gameObject, 0, 100);
+		hud.m_timeText.gameObject.AddComponent<tScreenAnchor>();
+		Make.Button("Pause", hud.gameObject, 430, 280, 60, 60, "II").gameObject.AddComponent<tScreenAnchor>();
+		hud.m_wellDoneText = Text("WellDone", hud.gameObject, 0, 50);
+		hud.m_wellDoneText.gameObject.AddComponent<tAnchor>();
 
 		Make.Obj("ProjectSettings", root, 0, 0).AddComponent<tProjectSettings>();
 		Make.Obj("Fuseboxx", root, 0, 0).AddComponent<tFuseboxx>();
@@ -76,6 +87,13 @@ public static class Common
 	{
 		button.m_textMesh.gameObject.AddComponent<tLocalizedString>().m_stringID = key;
 		return button.gameObject;
+	}
+
+	static void Edge(GameObject bit, float x, float y, float w, float h)
+	{
+		BoxCollider edge = bit.AddComponent<BoxCollider>();
+		edge.center = new Vector3(x, y, 0);
+		edge.size = new Vector3(w, h, 1);
 	}
 
 	static tWideText Text(string name, GameObject parent, float x, float y)
