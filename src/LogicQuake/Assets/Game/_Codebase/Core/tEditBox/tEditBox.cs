@@ -118,11 +118,11 @@ public class tEditBox : MonoBehaviour
 
 						if( (t & 1) == 0)
 						{
-							m_editingButton.m_textMesh.SetString( m_inputString);
+							SetDisplayString();
 						}
 						else
 						{
-							m_editingButton.m_textMesh.SetString( m_inputString + "|");
+							SetDisplayString( "|");
 						}
 					}
 
@@ -192,7 +192,7 @@ public class tEditBox : MonoBehaviour
 				// Turn off the keyboard
 				m_bKeyboardActive = false;
 
-				m_editingButton.m_textMesh.SetString( m_inputString);
+				SetDisplayString();
 			}
 
 			m_editingButton = null;
@@ -201,7 +201,7 @@ public class tEditBox : MonoBehaviour
 		}
 	}
 
-	private void SetDisplayString()
+	private void SetDisplayString( string cursor = "")
 	{
 		string displayStr = m_inputString;
 
@@ -217,6 +217,6 @@ public class tEditBox : MonoBehaviour
 			}
 		}
 
-		m_editingButton.m_textMesh.SetString( displayStr);
+		m_editingButton.m_textMesh.SetString( displayStr + cursor);
 	}
 }
