@@ -775,7 +775,7 @@ public class tLQGameManager : MonoBehaviour
 			tLQObj obj = this.m_objs[i];
 			if (obj != null)
 			{
-				buffer = buffer + "Obj," + typeNames[(int)obj.GetObjType()] + ",";
+				buffer = buffer + "Obj," + typeNames[(int)obj.GetObjType() + 1] + ",";
 				this.SnapObjectToGrid(obj);
 				if (obj.m_onTarget != null)
 				{
