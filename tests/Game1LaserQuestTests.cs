@@ -56,7 +56,7 @@ public class Game1LaserQuestTests
 		string output = m_output.ToString();
 		Assert.True(BestTime(0) >= 0);
 		int wellDone = output.IndexOf("text WellDone: Well done!");
-		Assert.True(wellDone >= 0 && wellDone < output.IndexOf("scene MapScreen1LiftShaft"));
+		Assert.True(wellDone >= 0 && wellDone < output.IndexOf("\nscene MapScreen1LiftShaft"));
 	}
 
 	[Fact]
