@@ -41,6 +41,7 @@ public class tDirectControl : tGameControl
 		cobj.transform.parent			= cmgr.m_grid.transform;
 		
 		cobj.Setup( true );
+		cobj.SetLimits( cmgr.m_grid.collider.bounds.min, cmgr.m_grid.collider.bounds.max );
 		
 		tButton buttonSourceButton = buttonSource.GetComponent< tButton >();
 		tButton targetButton = cobj.GetComponent< tButton >();

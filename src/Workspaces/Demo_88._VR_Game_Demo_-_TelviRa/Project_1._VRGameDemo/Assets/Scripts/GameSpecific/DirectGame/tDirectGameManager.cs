@@ -49,7 +49,7 @@ public class tDirectGameManager : MonoBehaviour
 		s_instance = this;
 	}
 
-	void Update()
+	void LateUpdate()
 	{
 		m_state.Update();
 
