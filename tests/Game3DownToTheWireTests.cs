@@ -12,10 +12,6 @@ public class Game3DownToTheWireTests
 	{
 		Host.Output = m_out;
 		Runner.Boot("Game3DownToTheWire", Path.Combine(Path.GetTempPath(), "wire-" + Guid.NewGuid()));
-		if (!Host.HasScene("MapScreen1LiftShaft"))
-		{
-			Host.RegisterScene("MapScreen1LiftShaft", () => { });
-		}
 		Runner.Command("frames 100");
 	}
 

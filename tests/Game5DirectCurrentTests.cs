@@ -14,11 +14,6 @@ public class Game5DirectCurrentTests
 		Host.Output = m_output;
 		string prefs = Path.Combine(Path.GetTempPath(), "current-" + Guid.NewGuid());
 		Assert.True(Runner.Boot("Game5DirectCurrent", prefs, level, edit));
-		// The map's builder lives on another branch; an empty one stands in until it is merged
-		if (!Host.HasScene("MapScreen1LiftShaft"))
-		{
-			Host.RegisterScene("MapScreen1LiftShaft", () => { });
-		}
 		Runner.Command("frames 100");
 		return Pieces();
 	}

@@ -12,10 +12,6 @@ public class Game6ChemicalReactionTests
 	{
 		Host.Output = m_out;
 		Runner.Boot("Game6ChemicalReaction", Path.Combine(Path.GetTempPath(), "chemical-" + Guid.NewGuid()));
-		if (!Host.HasScene("MapScreen1LiftShaft"))
-		{
-			Host.RegisterScene("MapScreen1LiftShaft", () => { });
-		}
 		Runner.Command("frames 150");
 	}
 
