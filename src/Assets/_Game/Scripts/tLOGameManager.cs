@@ -128,7 +128,7 @@ public class tLOGameManager : MonoBehaviour
                             }
                     }
 
-                    if (fingDown)
+                    if (fingDown && !tGlobals.Get().GamePaused() && tButtonManager.Get().m_mouseOnObj == null)
                     {
                         if (m_bJustStarted)
                         {
@@ -519,6 +519,12 @@ public class tLOGameManager : MonoBehaviour
 				tLOObj newObj = (tLOObj)Instantiate(m_objPrefabs[(int)tLOObj.eObjType.Floor]);
 				newObj.transform.parent = test.transform.parent;
                 newObj.transform.localPosition = test.transform.localPosition;
+				newObj.SetGridPos(test.GetGridX(), test.GetGridY());
+				newObj.m_objectOn = test.m_objectOn;
+				if (newObj.m_objectOn != null)
+				{
+					newObj.m_objectOn.m_onTarget = newObj;
+				}
 
 				Destroy(test.gameObject);
 
