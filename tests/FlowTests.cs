@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -15,7 +16,7 @@ public class FlowTests
 		Game2LockOutTests.SolveLevel1();
 		Runner.Command("frames 250");
 		Assert.Contains("sound puzzle_complete", output.ToString());
-		Assert.Contains("scene MapScreen1LiftShaft", output.ToString());
+		Assert.Contains(Environment.NewLine + "scene MapScreen1LiftShaft", output.ToString());
 		float best = tPlayer.Get().GetBestTime(Game2LockOutTests.Level1());
 		Assert.True(best > 0);
 

@@ -95,7 +95,7 @@ public class Game2LockOutTests
 		}
 		Assert.True(tPlayer.Get().GetBestTime(Level1()) >= 0);
 		Assert.Contains("text WellDone: Well done!", output.ToString());
-		Assert.Contains("scene MapScreen1LiftShaft", output.ToString());
+		Assert.Contains(Environment.NewLine + "scene MapScreen1LiftShaft", output.ToString());
 	}
 
 	[Fact]
