@@ -53,6 +53,16 @@ public static class Make
 		return Obj(name, s_prefabs, 0, 0);
 	}
 
+	// A game's help: one page in front of the 2D camera, shown by the pause menu the first time the type is played
+	public static void Help(tGameControl control, string stringID)
+	{
+		control.m_helpTemplate = Obj("Help", control.gameObject, 0, 100, -5);
+		GameObject page = Text("HelpPage1", control.m_helpTemplate, 0, 0, "");
+		page.AddComponent<tLocalizedString>().m_stringID = stringID;
+		control.m_helpPages = new GameObject[] { page };
+		control.m_helpTemplate.layer = page.layer = tGameData.eLayerHUD;
+	}
+
 	public static Camera Camera(string name, GameObject parent, float x, float y, float z, float orthoSize)
 	{
 		Camera camera = Obj(name, parent, x, y, z).AddComponent<Camera>();

@@ -64,6 +64,7 @@ public static partial class Scenes
 				t.gameObject.layer = tGameData.eLayer3D;
 			}
 		}
+		Make.Help(control, "laser_help_1");
 	}
 
 	static tLQObj LQObj(GameObject obj, tLQObj.eObjType type)

@@ -15,12 +15,6 @@ public static partial class Scenes
 		control.m_parallaxMode = tMapScreen.eParallaxMode.RotateCamera;
 		control.m_focalDistance = 10;
 
-		// Help, in front of the 2D camera; its page fills in its text when first shown
-		control.m_helpTemplate = Make.Obj("Help", control.gameObject, 0, 100, -5);
-		GameObject page = Make.Text("HelpPage1", control.m_helpTemplate, 0, 0, "");
-		page.AddComponent<tLocalizedString>().m_stringID = "lock_help_1";
-		control.m_helpPages = new GameObject[] { page };
-
 		control.m_editorBits = Make.Obj("EditorBits", control.gameObject, 0, 0);
 		for (int i = (int)tLOObj.eObjType.Wall; i <= (int)tLOObj.eObjType.Socket; i++)
 		{
@@ -64,7 +58,7 @@ public static partial class Scenes
 				t.gameObject.layer = tGameData.eLayer3D;
 			}
 		}
-		control.m_helpTemplate.layer = page.layer = tGameData.eLayerHUD;
+		Make.Help(control, "lock_help_1");
 	}
 
 	static tLOObj LOPiece(GameObject obj, tLOObj.eObjType type)

@@ -50,6 +50,7 @@ public static partial class Scenes
 		grid.m_objPrefabs[(int)tWireObj.eObjType.Floor].m_bCanReceive = true;
 		WireLayer(control.gameObject);
 		WireLayer(grid.gameObject);
+		Make.Help(control, "wire_help_1");
 	}
 
 	static tWireObj WirePiece(tWireObj piece, GameObject look)

@@ -46,6 +46,7 @@ public static partial class Scenes
 		}
 		PipeLayer(control.gameObject);
 		PipeLayer(grid.gameObject);
+		Make.Help(control, "pipe_help_1");
 	}
 
 	static void PipeLayer(GameObject root)

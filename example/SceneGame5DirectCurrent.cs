@@ -49,6 +49,7 @@ public static partial class Scenes
 		beam.center = new Vector3(0, 0, 0.3f);
 		DirectLayer(control.gameObject);
 		DirectLayer(manager.gameObject);
+		Make.Help(control, "current_help_1");
 	}
 
 	// A piece: its box in front of the grid's, a renderer to tint and an animated child that opens when lit

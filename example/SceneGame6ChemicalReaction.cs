@@ -56,6 +56,7 @@ public static partial class Scenes
 				t.gameObject.layer = tGameData.eLayer3D;
 			}
 		}
+		Make.Help(control, "chemical_help_1");
 	}
 
 	// A piece snaps itself to its cell; what a player sees of it is a box named for it, behind the grid's box that CalcMousePos must meet

@@ -13,6 +13,7 @@ public class Game1LaserQuestTests
 		Host.Output = m_output;
 		Runner.Boot("Game1LaserQuest", Path.Combine(Path.GetTempPath(), "lq" + Path.GetRandomFileName()), level);
 		Runner.Command("frames 150");
+		Runner.Command("click 860 60");	// the help opens the first time the type is played: Next closes it
 	}
 
 	// Screen pixel of a world point, seen through the game's camera

@@ -13,6 +13,7 @@ public class Game3DownToTheWireTests
 		Host.Output = m_out;
 		Runner.Boot("Game3DownToTheWire", Path.Combine(Path.GetTempPath(), "wire-" + Guid.NewGuid()));
 		Runner.Command("frames 100");
+		Runner.Command("click 860 60");	// the help opens the first time the type is played: Next closes it
 	}
 
 	// The screen point of cell (x, y) of a size x size level: the grid's box, as the 3D camera sees it, split in cells

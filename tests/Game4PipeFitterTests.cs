@@ -12,6 +12,10 @@ public class Game4PipeFitterTests
 		string prefs = Path.Combine(Path.GetTempPath(), "pipe" + Guid.NewGuid().ToString("N"));
 		Runner.Boot("Game4PipeFitter", prefs, level, edit);
 		Runner.Command("frames 120");
+		if (!edit)
+		{
+			Runner.Command("click 860 60");	// the help opens the first time the type is played: Next closes it
+		}
 		return output;
 	}
 

@@ -15,6 +15,10 @@ public class Game5DirectCurrentTests
 		string prefs = Path.Combine(Path.GetTempPath(), "current-" + Guid.NewGuid());
 		Assert.True(Runner.Boot("Game5DirectCurrent", prefs, level, edit));
 		Runner.Command("frames 100");
+		if (!edit)
+		{
+			Runner.Command("click 860 60");	// the help opens the first time the type is played: Next closes it
+		}
 		return Pieces();
 	}
 

@@ -13,6 +13,7 @@ public class Game6ChemicalReactionTests
 		Host.Output = m_out;
 		Runner.Boot("Game6ChemicalReaction", Path.Combine(Path.GetTempPath(), "chemical-" + Guid.NewGuid()));
 		Runner.Command("frames 150");
+		Runner.Command("click 860 60");	// the help opens the first time the type is played: Next closes it
 	}
 
 	// The screen point of cell (x, y): the grid's box, as the 3D camera sees it, split in 7 x 6 cells
