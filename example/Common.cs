@@ -76,10 +76,7 @@ public static class Common
 		Make.Obj("DebugMenu", root, 0, 0).AddComponent<tDebugMenu>();
 
 		// All of it is 2D UI, seen (and clicked) through the 2D camera only
-		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-		{
-			t.gameObject.layer = tGameData.eLayerHUD;
-		}
+		Make.Layer(root, tGameData.eLayerHUD);
 	}
 
 	// The caption shows the string of that key in the chosen language

@@ -53,6 +53,27 @@ public static class Make
 		return Obj(name, s_prefabs, 0, 0);
 	}
 
+	// Puts the object and everything under it on a layer (cameras see and click by layer)
+	public static void Layer(GameObject root, int layer)
+	{
+		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+		{
+			t.gameObject.layer = layer;
+		}
+	}
+
+	// One sound element a name, for a tLevelSound's clip arrays
+	public static tAudioElement[] Clips(params string[] names)
+	{
+		tAudioElement[] clips = new tAudioElement[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			clips[i] = new tAudioElement();
+			clips[i].m_clip = new AudioClip { name = names[i] };
+		}
+		return clips;
+	}
+
 	// A game's help: one page in front of the 2D camera, shown by the pause menu the first time the type is played
 	public static void Help(tGameControl control, string stringID)
 	{

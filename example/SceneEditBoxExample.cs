@@ -8,10 +8,7 @@ public static partial class Scenes
 		GameObject form = Make.Obj("NameForm", null, 0, 0, -3);
 		form.AddComponent<tEditBoxExample>();
 		Common.Localized(Make.Button("Name", form, 0, 0, 400, 60, "Type a name"), "editbox_name");
-		foreach (Transform t in form.GetComponentsInChildren<Transform>(true))
-		{
-			t.gameObject.layer = tGameData.eLayerHUD;
-		}
+		Make.Layer(form, tGameData.eLayerHUD);
 	}
 }
 

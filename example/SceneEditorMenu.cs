@@ -8,9 +8,6 @@ public static partial class Scenes
 		tEditorMenuScreen menu = Make.Obj("EditorMenu", null, 0, 0, -3).AddComponent<tEditorMenuScreen>();
 		menu.m_editButtons = Make.Obj("EditButtons", menu.gameObject, 0, 0);
 		Common.Localized(Make.Button("Save", menu.m_editButtons, -400, -290, 120, 50, "Save"), "editor_save");
-		foreach (Transform t in menu.GetComponentsInChildren<Transform>(true))
-		{
-			t.gameObject.layer = tGameData.eLayerHUD;
-		}
+		Make.Layer(menu.gameObject, tGameData.eLayerHUD);
 	}
 }

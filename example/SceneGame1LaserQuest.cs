@@ -24,8 +24,8 @@ public static partial class Scenes
 		}
 
 		tLevelSound sound = Make.Obj("LevelSound", null, 0, 0).AddComponent<tLevelSound>();
-		sound.m_sfxClips = LQClips("LQPickup", "LQDrop", "LQRotate", "LQConnection", "LQBombAlarm", "LQBombExplode");
-		sound.m_musicClips = LQClips("ThemeTune");
+		sound.m_sfxClips = Make.Clips("LQPickup", "LQDrop", "LQRotate", "LQConnection", "LQBombAlarm", "LQBombExplode");
+		sound.m_musicClips = Make.Clips("ThemeTune");
 
 		tLQGameManager manager = Make.Obj("GameManager", null, 0, 0).AddComponent<tLQGameManager>();
 		manager.m_gridWidth = 7;
@@ -57,13 +57,8 @@ public static partial class Scenes
 			manager.m_objPrefabs[i] = LQObj(prefab, (tLQObj.eObjType)i);
 		}
 
-		foreach (GameObject root in new[] { control.gameObject, manager.gameObject })
-		{
-			foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-			{
-				t.gameObject.layer = tGameData.eLayer3D;
-			}
-		}
+		Make.Layer(control.gameObject, tGameData.eLayer3D);
+		Make.Layer(manager.gameObject, tGameData.eLayer3D);
 		Make.Help(control, "laser_help_1");
 	}
 
@@ -73,16 +68,5 @@ public static partial class Scenes
 		lobj.m_objType = type;
 		lobj.m_animObj = obj.AddComponent<Animation>();
 		return lobj;
-	}
-
-	static tAudioElement[] LQClips(params string[] names)
-	{
-		tAudioElement[] clips = new tAudioElement[names.Length];
-		for (int i = 0; i < names.Length; i++)
-		{
-			clips[i] = new tAudioElement();
-			clips[i].m_clip = new AudioClip { name = names[i] };
-		}
-		return clips;
 	}
 }

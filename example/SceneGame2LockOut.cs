@@ -24,8 +24,8 @@ public static partial class Scenes
 		control.m_colourButton = LOPiece(Make.Box("ColourButton", control.m_editorBits, -4.5f, 0, 1, 1), tLOObj.eObjType.Plug);
 
 		tLevelSound sound = Make.Obj("LevelSound", null, 0, 0).AddComponent<tLevelSound>();
-		sound.m_musicClips = LOClips("ThemeTune", "FinalComic");
-		sound.m_sfxClips = LOClips("LOMove", "LOLocked", "LOWrongMatch");
+		sound.m_musicClips = Make.Clips("ThemeTune", "FinalComic");
+		sound.m_sfxClips = Make.Clips("LOMove", "LOLocked", "LOWrongMatch");
 
 		tLOGameManager manager = Make.Obj("LOGameManager", control.gameObject, 0, 0).AddComponent<tLOGameManager>();
 		manager.m_gridWidth = 5;
@@ -51,13 +51,8 @@ public static partial class Scenes
 		manager.m_objPrefabs[(int)tLOObj.eObjType.Cell].gameObject.AddComponent<BoxCollider>();
 		manager.m_objPrefabs[(int)tLOObj.eObjType.Floor].m_bCanReceive = true;
 
-		foreach (GameObject root in new GameObject[] { control.gameObject, manager.m_objPrefabs[0].transform.parent.gameObject })
-		{
-			foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-			{
-				t.gameObject.layer = tGameData.eLayer3D;
-			}
-		}
+		Make.Layer(control.gameObject, tGameData.eLayer3D);
+		Make.Layer(manager.m_objPrefabs[0].transform.parent.gameObject, tGameData.eLayer3D);
 		Make.Help(control, "lock_help_1");
 	}
 
@@ -68,16 +63,5 @@ public static partial class Scenes
 		piece.m_animObj = obj.AddComponent<Animation>();
 		piece.m_materialObj = new Renderer[] { obj.AddComponent<MeshRenderer>() };
 		return piece;
-	}
-
-	static tAudioElement[] LOClips(params string[] names)
-	{
-		tAudioElement[] clips = new tAudioElement[names.Length];
-		for (int i = 0; i < names.Length; i++)
-		{
-			clips[i] = new tAudioElement();
-			clips[i].m_clip = new AudioClip { name = names[i] };
-		}
-		return clips;
 	}
 }

@@ -25,8 +25,8 @@ public static partial class Scenes
 		control.m_editorButtons = new tWireObj[] { palette };
 
 		tLevelSound sound = Make.Obj("LevelSound", null, 0, 0).AddComponent<tLevelSound>();
-		sound.m_musicClips = WireClips("ThemeTune");
-		sound.m_sfxClips = WireClips("WhatsAppNotify", "WhatsAppNext", "WhatsAppClose");
+		sound.m_musicClips = Make.Clips("ThemeTune");
+		sound.m_sfxClips = Make.Clips("WhatsAppNotify", "WhatsAppNext", "WhatsAppClose");
 
 		tWireGridManager grid = Make.Obj("WireGridManager", null, 0, 0).AddComponent<tWireGridManager>();
 		grid.m_cellsLayer = Make.Obj("Cells", grid.gameObject, 0, 0);
@@ -45,11 +45,11 @@ public static partial class Scenes
 				look.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 1);
 			}
 			grid.m_objPrefabs[i] = WirePiece(prefab.AddComponent<tWireObj>(), look);
-			WireLayer(prefab);
+			Make.Layer(prefab, tGameData.eLayer3D);
 		}
 		grid.m_objPrefabs[(int)tWireObj.eObjType.Floor].m_bCanReceive = true;
-		WireLayer(control.gameObject);
-		WireLayer(grid.gameObject);
+		Make.Layer(control.gameObject, tGameData.eLayer3D);
+		Make.Layer(grid.gameObject, tGameData.eLayer3D);
 		Make.Help(control, "wire_help_1");
 	}
 
@@ -58,24 +58,5 @@ public static partial class Scenes
 		piece.m_animObj = look.AddComponent<Animation>();
 		piece.m_materialObj = new Renderer[] { look.AddComponent<MeshRenderer>() };
 		return piece;
-	}
-
-	static tAudioElement[] WireClips(params string[] names)
-	{
-		tAudioElement[] clips = new tAudioElement[names.Length];
-		for (int i = 0; i < names.Length; i++)
-		{
-			clips[i] = new tAudioElement();
-			clips[i].m_clip = new AudioClip { name = names[i] };
-		}
-		return clips;
-	}
-
-	static void WireLayer(GameObject root)
-	{
-		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-		{
-			t.gameObject.layer = tGameData.eLayer3D;
-		}
 	}
 }

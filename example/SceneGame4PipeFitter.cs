@@ -29,8 +29,8 @@ public static partial class Scenes
 		}
 
 		tLevelSound sound = Make.Obj("LevelSound", null, 0, 0).AddComponent<tLevelSound>();
-		sound.m_musicClips = PipeClips("ThemeTune");
-		sound.m_sfxClips = PipeClips("PFRotate", "PFConnection");
+		sound.m_musicClips = Make.Clips("ThemeTune");
+		sound.m_sfxClips = Make.Clips("PFRotate", "PFConnection");
 
 		tPGGridManager grid = Make.Obj("PipeGridManager", null, 0, 0).AddComponent<tPGGridManager>();
 		grid.m_grid = new tPGCell[0];
@@ -42,19 +42,11 @@ public static partial class Scenes
 		for (int i = 0; i < grid.m_cellPrefabs.Length; i++)
 		{
 			grid.m_cellPrefabs[i] = PipeCell(Make.Prefab("Cell"), (tPGCell.eCellType)i);
-			PipeLayer(grid.m_cellPrefabs[i].gameObject);
+			Make.Layer(grid.m_cellPrefabs[i].gameObject, tGameData.eLayer3D);
 		}
-		PipeLayer(control.gameObject);
-		PipeLayer(grid.gameObject);
+		Make.Layer(control.gameObject, tGameData.eLayer3D);
+		Make.Layer(grid.gameObject, tGameData.eLayer3D);
 		Make.Help(control, "pipe_help_1");
-	}
-
-	static void PipeLayer(GameObject root)
-	{
-		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-		{
-			t.gameObject.layer = tGameData.eLayer3D;
-		}
 	}
 
 	// A cell a grid square in size, a button, with a part for each material SetMaterialColour colours
@@ -69,16 +61,5 @@ public static partial class Scenes
 		tPGCell cell = obj.AddComponent<tPGCell>();
 		cell.m_type = type;
 		return cell;
-	}
-
-	static tAudioElement[] PipeClips(params string[] names)
-	{
-		tAudioElement[] clips = new tAudioElement[names.Length];
-		for (int i = 0; i < names.Length; i++)
-		{
-			clips[i] = new tAudioElement();
-			clips[i].m_clip = new AudioClip { name = names[i] };
-		}
-		return clips;
 	}
 }

@@ -25,8 +25,8 @@ public static partial class Scenes
 		}
 
 		tLevelSound sound = Make.Obj("LevelSound", null, 0, 0).AddComponent<tLevelSound>();
-		sound.m_musicClips = DirectClips("ThemeTune");
-		sound.m_sfxClips = DirectClips("WhatsAppNotify", "WhatsAppNext", "WhatsAppClose");
+		sound.m_musicClips = Make.Clips("ThemeTune");
+		sound.m_sfxClips = Make.Clips("WhatsAppNotify", "WhatsAppNext", "WhatsAppClose");
 
 		tDirectGameManager manager = Make.Obj("DirectGameManager", null, 0, 0).AddComponent<tDirectGameManager>();
 		manager.m_grid = Make.Box("Grid", manager.gameObject, 0, 0, 6, 4);
@@ -41,14 +41,14 @@ public static partial class Scenes
 		for (int i = 0; i < manager.m_prefabs.Length; i++)
 		{
 			manager.m_prefabs[i] = DirectPiece(Make.Prefab(((tDirectObj.eObjType)i).ToString()), (tDirectObj.eObjType)i);
-			DirectLayer(manager.m_prefabs[i].gameObject);
+			Make.Layer(manager.m_prefabs[i].gameObject, tGameData.eLayer3D);
 		}
 		// A beam is 0.393 units long unscaled (m_laserAdjustFactor); its box lies behind the grid's, so it never takes a click
 		BoxCollider beam = manager.m_prefabs[(int)tDirectObj.eObjType.Beam].GetComponent<BoxCollider>();
 		beam.size = new Vector3(0.1f, 0.393f, 0.1f);
 		beam.center = new Vector3(0, 0, 0.3f);
-		DirectLayer(control.gameObject);
-		DirectLayer(manager.gameObject);
+		Make.Layer(control.gameObject, tGameData.eLayer3D);
+		Make.Layer(manager.gameObject, tGameData.eLayer3D);
 		Make.Help(control, "current_help_1");
 	}
 
@@ -65,24 +65,5 @@ public static partial class Scenes
 		piece.m_animObj = Make.Obj("Anim", obj, 0, 0);
 		piece.m_animObj.AddComponent<Animation>();
 		return piece;
-	}
-
-	static tAudioElement[] DirectClips(params string[] names)
-	{
-		tAudioElement[] clips = new tAudioElement[names.Length];
-		for (int i = 0; i < names.Length; i++)
-		{
-			clips[i] = new tAudioElement();
-			clips[i].m_clip = new AudioClip { name = names[i] };
-		}
-		return clips;
-	}
-
-	static void DirectLayer(GameObject root)
-	{
-		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-		{
-			t.gameObject.layer = tGameData.eLayer3D;
-		}
 	}
 }

@@ -18,8 +18,8 @@ public static partial class Scenes
 		control.m_editorBits = Make.Obj("EditorBits", control.gameObject, 0, 0);
 
 		tLevelSound sound = Make.Obj("LevelSound", null, 0, 0).AddComponent<tLevelSound>();
-		sound.m_musicClips = ChemicalClips("ThemeTune", "FinalComic");
-		sound.m_sfxClips = ChemicalClips("WhatsAppNotify", "WhatsAppNext");
+		sound.m_musicClips = Make.Clips("ThemeTune", "FinalComic");
+		sound.m_sfxClips = Make.Clips("WhatsAppNotify", "WhatsAppNext");
 
 		tChemicalGameManager manager = Make.Obj("ChemicalGameManager", null, 0, 0).AddComponent<tChemicalGameManager>();
 		manager.m_gridWidth = 7;
@@ -49,13 +49,9 @@ public static partial class Scenes
 			button.AddComponent<MeshRenderer>();
 		}
 
-		foreach (GameObject root in new GameObject[] { control.gameObject, manager.gameObject, manager.m_cellPrefab.transform.parent.gameObject })
-		{
-			foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-			{
-				t.gameObject.layer = tGameData.eLayer3D;
-			}
-		}
+		Make.Layer(control.gameObject, tGameData.eLayer3D);
+		Make.Layer(manager.gameObject, tGameData.eLayer3D);
+		Make.Layer(manager.m_cellPrefab.transform.parent.gameObject, tGameData.eLayer3D);
 		Make.Help(control, "chemical_help_1");
 	}
 
@@ -73,16 +69,5 @@ public static partial class Scenes
 			piece.m_colourObj.AddComponent<MeshRenderer>();
 		}
 		return piece;
-	}
-
-	static tAudioElement[] ChemicalClips(params string[] names)
-	{
-		tAudioElement[] clips = new tAudioElement[names.Length];
-		for (int i = 0; i < names.Length; i++)
-		{
-			clips[i] = new tAudioElement();
-			clips[i].m_clip = new AudioClip { name = names[i] };
-		}
-		return clips;
 	}
 }

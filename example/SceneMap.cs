@@ -18,8 +18,8 @@ public static partial class Scenes
 		tMapScreen map = Make.Obj("MapScreen", null, 0, 0).AddComponent<tMapScreen>();
 		map.m_chapter = chapter;
 		tLevelSound sound = map.gameObject.AddComponent<tLevelSound>();
-		sound.m_musicClips = Clips("map" + ((int)chapter + 1));
-		sound.m_sfxClips = Clips("whatsapp_notify", "whatsapp_next", "whatsapp_close");
+		sound.m_musicClips = Make.Clips("map" + ((int)chapter + 1));
+		sound.m_sfxClips = Make.Clips("whatsapp_notify", "whatsapp_next", "whatsapp_close");
 		map.m_music = sound.m_musicClips[0].m_clip;
 		map.m_parallaxMode = tMapScreen.eParallaxMode.MoveCamera;
 		map.m_camera = Make.Camera("MapCamera", map.gameObject, 0, 0, -10, 320);
@@ -47,7 +47,7 @@ public static partial class Scenes
 		{
 			map.m_bombTimer = Make.Text("BombTimer", map.gameObject, 0, 200, "").GetComponent<TextMesh>();
 		}
-		Layer(map.gameObject, tGameData.eLayer3D);
+		Make.Layer(map.gameObject, tGameData.eLayer3D);
 	}
 
 	// The hub: everything that clicks sends its message up to tMapScreenCommon (or the panel it sits in)
@@ -100,7 +100,7 @@ public static partial class Scenes
 		levelButton.m_timeText = Make.Text("BestTime", prefab, 25, 0, "").GetComponent<tWideText>();
 		levelButton.m_lock = Label("Lock", prefab, 25, 0, "locked");
 		levels.m_levelButtonPrefab = prefab;
-		Layer(prefab, tGameData.eLayerHUD);
+		Make.Layer(prefab, tGameData.eLayerHUD);
 
 		tBlueprintControl blueprint = Make.Obj("Blueprint", panel, 0, -190).AddComponent<tBlueprintControl>();
 		blueprint.gameObject.AddComponent<tScreenAnchor>();
@@ -139,7 +139,7 @@ public static partial class Scenes
 			award.m_awards[i] = Label("Award" + (i + 1), award.gameObject, 0, 20, "award" + (i + 1));
 		}
 		Button("AwardOK", award.gameObject, 0, -80, 160, 50, "ok");
-		Layer(root, tGameData.eLayerHUD);
+		Make.Layer(root, tGameData.eLayerHUD);
 	}
 
 	// Eight comics (0 the intro, 7 its sequel, 1 to 6 between chapters): two panels close up, then the whole page
@@ -147,7 +147,7 @@ public static partial class Scenes
 	{
 		tComicScreen screen = Make.Obj("ComicScreen", null, 0, 0).AddComponent<tComicScreen>();
 		screen.m_comicCamera = tGlobals.Get().m_2DCamera;
-		screen.gameObject.AddComponent<tLevelSound>().m_musicClips = Clips("comic_theme", "final_comic");
+		screen.gameObject.AddComponent<tLevelSound>().m_musicClips = Make.Clips("comic_theme", "final_comic");
 		screen.m_comics = new tComic[8];
 		float[] x = { -240, 240, 0 }, y = { 160, -160, 0 }, size = { 160, 160, 320 }, bubbleY = { 260, -60, -230 };
 		for (int c = 0; c < screen.m_comics.Length; c++)
@@ -166,18 +166,7 @@ public static partial class Scenes
 			}
 		}
 		Button("ContinueButton", screen.gameObject, 380, -260, 160, 50, "continue");
-		Layer(screen.gameObject, tGameData.eLayerHUD);
-	}
-
-	static tAudioElement[] Clips(params string[] names)
-	{
-		tAudioElement[] clips = new tAudioElement[names.Length];
-		for (int i = 0; i < names.Length; i++)
-		{
-			clips[i] = new tAudioElement();
-			clips[i].m_clip = new AudioClip { name = names[i] };
-		}
-		return clips;
+		Make.Layer(screen.gameObject, tGameData.eLayerHUD);
 	}
 
 	// A text whose words come from the strings file
@@ -193,13 +182,5 @@ public static partial class Scenes
 		tButton button = Make.Button(name, parent, x, y, w, h, "");
 		button.m_textMesh.gameObject.AddComponent<tLocalizedString>().m_stringID = key;
 		return button;
-	}
-
-	static void Layer(GameObject root, int layer)
-	{
-		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-		{
-			t.gameObject.layer = layer;
-		}
 	}
 }
