@@ -110,14 +110,8 @@ public class tLevelSelectControl : MonoBehaviour
 			case eState.Closing:
 			case eState.Opening:
 			{
-				bool bOpening = (m_state.GetMain() == (int)eState.Opening);
-				float value = tUtils.Tween(m_state.GetTime(), 0.5f);
-				if (value < 0)
-				{
-					value = 1.0f;
-					m_state.SetMain(bOpening ? (int)eState.Open : (int)eState.Closed);
-				}
-				transform.localPosition = m_openPos + m_closedOffset * (bOpening ? 1.0f - value : value);
+				float value = tUtils.OpenAmount(m_state, (int)eState.Opening, (int)eState.Open, (int)eState.Closed);
+				transform.localPosition = m_openPos + m_closedOffset * (1.0f - value);
 				break;
 			}
 			

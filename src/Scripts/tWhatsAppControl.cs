@@ -79,14 +79,7 @@ public class tWhatsAppControl : MonoBehaviour
 			case eState.Closing:
 			case eState.Opening:
 			{
-				bool bOpening = (m_state.GetMain() == (int)eState.Opening);
-				float value = tUtils.Tween(m_state.GetTime(), 0.5f);
-				if (value < 0)
-				{
-					value = 1.0f;
-					m_state.SetMain(bOpening ? (int)eState.Open : (int)eState.Closed);
-				}
-				value = bOpening ? value : 1.0f - value;
+				float value = tUtils.OpenAmount(m_state, (int)eState.Opening, (int)eState.Open, (int)eState.Closed);
 				transform.localScale = new Vector3(value, value, value);
 				break;
 			}
