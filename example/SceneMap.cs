@@ -57,7 +57,7 @@ public static partial class Scenes
 		GameObject root = hub.gameObject;
 		hub.m_areaNameObj = Make.Text("AreaName", root, 0, 285, "").GetComponent<tWideText>();
 		hub.m_areaNameObj.gameObject.AddComponent<ScreenAnchor>();
-		Button("BackButton", root, -420, 280, 100, 50, "back").gameObject.AddComponent<tScreenAnchor>();
+		Button("BackButton", root, -420, 225, 100, 50, "back").gameObject.AddComponent<tScreenAnchor>();
 		Button("Gallery", root, 420, 280, 100, 50, "gallery").gameObject.AddComponent<tScreenAnchor>();
 		GameObject chapters = Make.Obj("ChapterButtons", root, 0, -285);
 		chapters.AddComponent<ScreenAnchor>();
