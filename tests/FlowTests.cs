@@ -50,6 +50,18 @@ public class FlowTests
 	}
 
 	[Fact]
+	public void PauseDuringTheHelpClosesTheHelpOnResume()
+	{
+		Game2LockOutTests.Boot(Game2LockOutTests.NewPrefs());
+		Runner.Command("frames 105");
+		Assert.True(tGameControl.Get().m_helpTemplate.active);
+		Game2LockOutTests.Click(Game2LockOutTests.At("Pause"));
+		Game2LockOutTests.Click(Game2LockOutTests.At("Resume"));
+		Assert.False(tGameControl.Get().m_helpTemplate.active);
+		Assert.False(tGlobals.Get().GamePaused());
+	}
+
+	[Fact]
 	public void BestTimeKeepsTheLowestAndAChapterUnlocksOnce()
 	{
 		Host.Reset();

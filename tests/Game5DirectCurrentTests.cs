@@ -79,6 +79,19 @@ public class Game5DirectCurrentTests
 	}
 
 	[Fact]
+	public void APowerCellDraggedWhilePausedStaysAndMovesAfterResume()
+	{
+		List<Vector2> p = Boot();
+		Runner.Command("click 910 600");	// Pause
+		Drag(p[0], p[2]);
+		Assert.Equal(p, Pieces());
+
+		Runner.Command("click 480 400");	// Resume
+		Drag(p[0], p[2]);
+		Assert.NotEqual(p, Pieces());
+	}
+
+	[Fact]
 	public void ComponentsStayPutPowerStaysOnTheGridAndANearMissLightsNothing()
 	{
 		List<Vector2> p = Boot();

@@ -123,7 +123,7 @@ public class tWireGridManager : MonoBehaviour
 			}
 			else
 			{
-				if (bIsPressed)
+				if (bIsPressed && !tGlobals.Get().GamePaused() && tButtonManager.Get().m_mouseOnObj == null)
 				{
 					// Check if we've pressed something
 					if ((m_mousePos.m_ix != -1) && (m_grid[m_mousePos.m_ix, m_mousePos.m_iy] != null))

@@ -53,7 +53,7 @@ public class tPauseMenu : MonoBehaviour
 
 	private void Close()
 	{
-		if (m_helpPage >= 0)
+		if (tGameControl.Get().m_helpTemplate != null)
 		{
 			tGameControl.Get().m_helpTemplate.SetActiveRecursively(false);
 		}

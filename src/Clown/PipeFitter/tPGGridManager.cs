@@ -86,7 +86,7 @@ public class tPGGridManager : MonoBehaviour
 	
 	public bool InputAllowed()
 	{
-		return (m_state.GetMain() == (int)eState.Playing);
+		return (m_state.GetMain() == (int)eState.Playing && !tGlobals.Get().GamePaused());
 	}
 	
 	public static tPGGridManager Get()

@@ -80,7 +80,7 @@ public class tChemicalGameManager : MonoBehaviour
 			break;
 			
 		case eState.Playing:
-			if (bPressed)
+			if (bPressed && !tGlobals.Get().GamePaused() && tButtonManager.Get().m_mouseOnObj == null)
 			{
 				if (m_bJustStarted)
 				{

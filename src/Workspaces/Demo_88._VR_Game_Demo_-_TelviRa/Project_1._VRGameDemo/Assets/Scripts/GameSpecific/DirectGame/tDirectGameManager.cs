@@ -34,7 +34,7 @@ public class tDirectGameManager : MonoBehaviour
 
 	public bool InputAllowed()
 	{
-		return m_state.GetMain() == (int)eState.Playing;
+		return m_state.GetMain() == (int)eState.Playing && !tGlobals.Get().GamePaused();
 	}
 
 	private static tDirectGameManager	s_instance	= null;

@@ -103,7 +103,7 @@ public class tLQGameManager : MonoBehaviour
 			}
 			else
 			{
-				if (mouseDown && this.m_bMouseValid)
+				if (mouseDown && this.m_bMouseValid && !tGlobals.Get().GamePaused() && tButtonManager.Get().m_mouseOnObj == null)
 				{
 					tLQObj mouseOnObj = this.GetMouseOnObj();
 					if (mouseOnObj != null)
