@@ -27,7 +27,7 @@ public static class Runner
 		}
 		Host.Build(Common.Build);
 		Host.Frame();
-		tGlobals.Get().m_editorRootPath = Path.GetFullPath(Path.Combine(prefs, "edited")) + "/";
+		tGlobals.Get().m_editorRootPath = Path.GetFullPath(Host.ResourcesFolder) + "/";		// as in Unity's editor: Save changes the level the game loads
 		for (int i = 0; i < (int)tGameData.eGameType.Max; i++)
 		{
 			if (scene.StartsWith("Game" + (i + 1)))

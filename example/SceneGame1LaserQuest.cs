@@ -34,9 +34,10 @@ public static partial class Scenes
 		manager.m_gridObjs = Make.Obj("GridObjs", manager.gameObject, 0, 0);
 		manager.m_gridBeams = Make.Obj("GridBeams", manager.gameObject, 0, 0);
 
-		// In front of the pieces, so the mouse meets the play area (grid and inventory), never a piece
+		// In play in front of the pieces, so the mouse meets the play area (grid and inventory), never a piece; in the
+		// editor behind them, as there the button manager drags a piece and a tap turns it
 		GameObject background = Make.Box("Background", manager.gameObject, -1, 0, 9.2f, 5.2f);
-		background.transform.localPosition = new Vector3(-1, 0, -0.1f);
+		background.transform.localPosition = new Vector3(-1, 0, tGlobals.Get().m_bEditing ? 1 : -0.1f);
 		manager.m_background = background.AddComponent<Animation>();
 		manager.m_collision = background.GetComponent<BoxCollider>();
 
@@ -53,7 +54,8 @@ public static partial class Scenes
 		{
 			GameObject prefab = Make.Prefab(names[i]);
 			prefab.layer = tGameData.eLayer3D;
-			prefab.AddComponent<BoxCollider>().size = i == (int)tLQObj.eObjType.Beam ? new Vector3(0.02f, 1.5f, 1) : new Vector3(0.9f, 0.9f, 1);
+			// a cell's and a beam's box are thinner than a piece's, so the mouse meets a piece on a cell first
+			prefab.AddComponent<BoxCollider>().size = i == (int)tLQObj.eObjType.Beam ? new Vector3(0.02f, 1.5f, 0.8f) : new Vector3(0.9f, 0.9f, i == 0 ? 0.8f : 1);
 			manager.m_objPrefabs[i] = LQObj(prefab, (tLQObj.eObjType)i);
 		}
 

@@ -5,10 +5,11 @@ public static partial class Scenes
 {
 	public static void Game6ChemicalReaction()
 	{
-		// A cell is one world unit, 80 pixels at this size: cell (x, y) is centred on screen (240 + 80x, 520 - 80y)
-		Camera camera = Make.Camera("Game3DCamera", null, 0, 0, -10, 4);
+		// A cell is one world unit, 80 pixels at this size: cell (x, y) is centred on screen (240 + 80x, 520 - 80y).
+		// The cameras stand 25 back, so a piece the editor places, 20 nearer than its cell, is still before them
+		Camera camera = Make.Camera("Game3DCamera", null, 0, 0, -25, 4);
 		camera.cullingMask = 1 << tGameData.eLayer3D;
-		Camera intro = Make.Camera("IntroCamera", null, 0.5f, 0.5f, -10, 4);
+		Camera intro = Make.Camera("IntroCamera", null, 0.5f, 0.5f, -25, 4);
 		intro.enabled = false;
 
 		tChemicalControl control = Make.Obj("ChemicalControl", null, 0, 0).AddComponent<tChemicalControl>();
@@ -25,6 +26,7 @@ public static partial class Scenes
 		manager.m_gridWidth = 7;
 		manager.m_gridHeight = 6;
 		manager.m_gridCells = Make.Box("Grid", manager.gameObject, 0, 0, 7, 6);
+		manager.m_gridCells.GetComponent<BoxCollider>().center = new Vector3(0, 0, -15);		// within CalcMousePos's 15-unit ray, behind a placed piece
 		manager.m_gridObjs = Make.Obj("Objs", manager.gameObject, 0, 0);
 		manager.m_colours = new Color[] { Color.red, Color.green, Color.blue, Color.yellow };
 		string[] colours = { "Red", "Green", "Blue", "Yellow" };
@@ -34,17 +36,16 @@ public static partial class Scenes
 		for (int i = 0; i < colours.Length; i++)
 		{
 			manager.m_tilePrefabs[i] = ChemicalPiece(Make.Prefab(colours[i]), tChemicalObj.eObjType.Tile, i, colours[i]);
+			manager.m_tilePrefabs[i].m_camera = camera;		// the manager, not the button manager, presses a level's tile: else an editor drag goes by the 2D camera
 		}
 
-		// Palette right of the grid: a wall at screen (880, 400), a red tile at (880, 240); a copy dropped snaps to the
-		// nearest cell through the button manager (m_snapX -1: OnTargetReleased would move it to cell 0, 0)
-		for (int i = (int)tChemicalObj.eObjType.Wall; i <= (int)tChemicalObj.eObjType.Tile; i++)
+		// Palette right of the grid: a wall at screen (880, 480), then a tile of each colour down to (880, 160)
+		for (int i = 0; i <= colours.Length; i++)
 		{
-			GameObject button = Make.Box("NewObjectButton", control.m_editorBits, 5, 1 - 2 * (i - 1), 1, 1);
-			tChemicalObj palette = ChemicalPiece(button, (tChemicalObj.eObjType)i, 0, null);
-			palette.m_ID = i;
-			palette.m_bSnapToTarget = true;
-			palette.m_snapX = -1;
+			tChemicalObj.eObjType type = i == 0 ? tChemicalObj.eObjType.Wall : tChemicalObj.eObjType.Tile;
+			GameObject button = Make.Box("NewObjectButton", control.m_editorBits, 5, 2 - i, 1, 1);
+			tChemicalObj palette = ChemicalPiece(button, type, Mathf.Max(i - 1, 0), null);
+			palette.m_ID = (int)type;
 			palette.m_colourObj = button;
 			button.AddComponent<MeshRenderer>();
 		}
@@ -61,7 +62,11 @@ public static partial class Scenes
 		tChemicalObj piece = obj.AddComponent<tChemicalObj>();
 		piece.m_objType = type;
 		piece.m_subType = subType;
-		piece.m_bSnapToTarget = false;
+		// The editor keeps a dropped piece where the button manager snaps it, on the nearest cell (m_snapX -1:
+		// OnTargetReleased would move it to cell 0, 0)
+		piece.m_bSnapToTarget = tGlobals.Get().m_bEditing;
+		piece.m_snapDistance = 0.5f;
+		piece.m_snapX = -1;
 		if (look != null)
 		{
 			piece.m_colourObj = Make.Box(look, obj, 0, 0, 0.8f, 0.8f);

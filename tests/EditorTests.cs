@@ -1,14 +1,41 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The level editor, run through Laser Quest: the palette along the bottom, Save in the EditorMenu scene
-public class EditorTests
+// A copy of src/Assets/Resources in a temporary folder: the game loads its levels from it, and the editor saves into it, until disposed
+sealed class ResourcesCopy : IDisposable
+{
+	public readonly string Folder = Path.Combine(Path.GetTempPath(), "res" + Path.GetRandomFileName());
+
+	public ResourcesCopy()
+	{
+		Host.ResourcesFolder = null;
+		foreach (string file in Directory.GetFiles(Host.ResourcesFolder, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(Folder, Path.GetRelativePath(Host.ResourcesFolder, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		Host.ResourcesFolder = Folder;
+	}
+
+	// The level file a game type loads for level n (from 1)
+	public string Level(string type, int n) { return Path.Combine(Folder, "LevelData", type, type + n.ToString("00") + ".txt"); }
+
+	public void Dispose() { Host.ResourcesFolder = null; }
+}
+
+// The level editor through the built scenes: Laser Quest's palette along the bottom, Save in the EditorMenu scene
+public class EditorTests : IDisposable
 {
 	StringWriter m_output = new StringWriter();
 	string m_prefs = Path.Combine(Path.GetTempPath(), "ed" + Path.GetRandomFileName());
+	ResourcesCopy m_resources = new ResourcesCopy();
 
-	string SavedFile { get { return Path.Combine(m_prefs, "edited", "LevelData", "laser", "laser01.txt"); } }
+	string SavedFile { get { return m_resources.Level("laser", 1); } }
+
+	public void Dispose() { m_resources.Dispose(); }
 
 	// Boots Laser Quest's first level for editing and drops the palette's prism on cell (5,0)
 	tLQObj BootAndPlacePrism()
@@ -42,10 +69,7 @@ public class EditorTests
 		Assert.Contains("Obj,Prism,5,0,0\r\n", saved);
 		Assert.Contains("Obj,Laser,0,1,2\r\n", saved);
 
-		Runner.Boot("Game1LaserQuest", m_prefs, 0, true);
-		Runner.Command("frames 60");
-		tLQGameManager.Get().SetupLevel(saved);
-		tLQGameManager.Get().Play();
+		Runner.Boot("Game1LaserQuest", m_prefs, 0, true);		// the next boot loads the saved level
 		Runner.Command("frames 60");
 		tLQObj prism = Game1LaserQuestTests.Piece(tLQObj.eObjType.Prism);
 		tLQObj cell = prism.m_onTarget.GetComponent<tLQObj>();
@@ -64,6 +88,67 @@ public class EditorTests
 		ClickSave();
 		Assert.Contains("text MessageTitle: ERROR!", m_output.ToString());
 		Assert.Contains("text MessageText: Object not on the grid", m_output.ToString());
-		Assert.False(File.Exists(SavedFile));
+		Assert.DoesNotContain("Prism", File.ReadAllText(SavedFile));		// the shipped level as it was
+	}
+
+	// Level 2's own mirror dragged from (3,1) to (1,3) and tapped to turn, the laser tapped: the next boot has them so
+	[Fact]
+	public void LaserQuestMovesAndTurnsTheLevelsOwnPieces()
+	{
+		Host.Output = m_output;
+		Runner.Boot("Game1LaserQuest", m_prefs, 1, true);
+		Runner.Command("frames 60");
+		Runner.Command("drag " + Game1LaserQuestTests.Cell(3, 1) + " " + Game1LaserQuestTests.Cell(1, 3));
+		Runner.Command("click " + Game1LaserQuestTests.Cell(1, 3));
+		Runner.Command("click " + Game1LaserQuestTests.Cell(0, 2));
+		Runner.Command("frames 2");
+		ClickSave();
+		string saved = File.ReadAllText(m_resources.Level("laser", 2));
+		Assert.Contains("Obj,Mirror,1,3,4\r\n", saved);
+		Assert.Contains("Obj,Laser,0,2,1\r\n", saved);
+		Assert.Equal(7, saved.Split("\r\n", StringSplitOptions.RemoveEmptyEntries).Length);
+
+		Runner.Boot("Game1LaserQuest", m_prefs, 1, true);
+		Runner.Command("frames 60");
+		tLQObj mirror = Game1LaserQuestTests.Piece(tLQObj.eObjType.Mirror);
+		Assert.Equal(1, mirror.m_onTarget.GetComponent<tLQObj>().GetGridX());
+		Assert.Equal(3, mirror.m_onTarget.GetComponent<tLQObj>().GetGridY());
+		Assert.Equal(4, mirror.GetRotation());
+	}
+
+	// Lock Out's cell (x, y) is at (320 + 80 x, 480 - 80 y): level 1's red plug dragged from (0,1) to (1,2)
+	[Fact]
+	public void LockOutMovesAPlugThatWasOnTheGrid()
+	{
+		Host.Output = m_output;
+		Runner.Boot("Game2LockOut", m_prefs, 0, true);
+		Runner.Command("frames 5");
+		Runner.Command("drag 320 400 400 320");
+		Runner.Command("frames 2");
+		Game2LockOutTests.Click(Game2LockOutTests.At("Save"));
+		string saved = File.ReadAllText(m_resources.Level("lock", 1));
+		Assert.Contains("Obj,Plug,0,1,2\r\n", saved);
+		Assert.Equal(6, saved.Split("\r\n", StringSplitOptions.RemoveEmptyEntries).Length);
+	}
+
+	// Chemical Reaction's cell (x, y) is at (240 + 80 x, 520 - 80 y); the palette at x 880, a wall then red, green, blue, yellow tiles
+	[Fact]
+	public void ChemicalReactionPlacesATileOfAnyColourAndGrabsItAgain()
+	{
+		Host.Output = m_output;
+		Runner.Boot("Game6ChemicalReaction", m_prefs, 0, true);
+		Runner.Command("frames 60");
+		Runner.Command("drag 400 280 480 280");		// the level's red tile from (2,3) to (3,3)
+		Runner.Command("drag 880 320 320 440");		// a green tile onto (1,1), seen there
+		Runner.Command("frames 2");
+		Assert.Contains("  Target @ 320,440", Host.Look());
+		Runner.Command("drag 320 440 480 440");		// and grabbed again, to (3,1)
+		Runner.Command("frames 2");
+		Assert.Contains("  Target @ 480,440", Host.Look());
+		ClickSave();
+		string saved = File.ReadAllText(m_resources.Level("chemical", 1));
+		Assert.Contains("Obj,Tile,0,3,3\r\n", saved);
+		Assert.Contains("Obj,Tile,1,3,1\r\n", saved);
+		Assert.Equal(15, saved.Split("\r\n", StringSplitOptions.RemoveEmptyEntries).Length);
 	}
 }

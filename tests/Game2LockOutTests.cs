@@ -130,6 +130,7 @@ public class Game2LockOutTests
 	[Fact]
 	public void EditorAddsAPlugAndSavesALevelThatReadsBack()
 	{
+		using ResourcesCopy resources = new ResourcesCopy();
 		string prefs = NewPrefs();
 		Boot(prefs, true);
 		Runner.Command("frames 5");
@@ -139,7 +140,7 @@ public class Game2LockOutTests
 		Runner.Command("drag " + plugButton.x + " " + plugButton.y + " " + centre.x + " " + centre.y);
 		Click(At("Save"));
 
-		string saved = File.ReadAllText(Path.Combine(prefs, "edited/LevelData/lock/lock01.txt"));
+		string saved = File.ReadAllText(resources.Level("lock", 1));
 		Assert.Equal(7, saved.Split("\r\n", StringSplitOptions.RemoveEmptyEntries).Length);
 		Assert.Contains("Obj,Plug,2,2,2\r\n", saved);
 		tLOGameManager.Get().SetupLevel(saved);

@@ -109,6 +109,7 @@ public class Game4PipeFitterTests
 	[Fact]
 	public void EditedCellIsSavedAndSetUpAgainInPlace()
 	{
+		using ResourcesCopy resources = new ResourcesCopy();
 		string prefs = Path.Combine(Path.GetTempPath(), "pipe" + Guid.NewGuid().ToString("N"));
 		Host.Output = new StringWriter();
 		Runner.Boot("Game4PipeFitter", prefs, 0, true);
@@ -117,7 +118,7 @@ public class Game4PipeFitterTests
 		Runner.Command("drag 887 97 647 153");		// the Bulb from the palette onto cell (2, 2)
 		Runner.Command("click 80 30");					// Save
 
-		string saved = File.ReadAllText(Path.Combine(prefs, "edited/LevelData/pipe/pipe01.txt"));
+		string saved = File.ReadAllText(resources.Level("pipe", 1));
 		Assert.Contains("Obj,Bulb,0,2,2,2\r\n", saved);
 		tPGGridManager.Get().SetupLevel(saved);
 		Assert.Equal(tPGCell.eCellType.Bulb, Cell(2, 2).GetCellType());

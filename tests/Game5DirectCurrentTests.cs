@@ -115,6 +115,7 @@ public class Game5DirectCurrentTests
 	[Fact]
 	public void EditorPlacesAPaletteObjectWhereDroppedAndSavesIt()
 	{
+		using ResourcesCopy resources = new ResourcesCopy();
 		Boot(0, true);
 		Runner.Command("drag 780 220 440 360");
 		Runner.Command("frames 2");

@@ -255,6 +255,8 @@ public class tChemicalGameManager : MonoBehaviour
 					DestroyObject(obj.gameObject);
 				}
 			}
+			
+			tButtonManager.Get().m_droppedObject = null;
 		}
 	}
 	
