@@ -80,8 +80,12 @@ public class MapTests
 		Assert.Equal(tGameData.eGameStage.DoneCommsAtLiftShaft, tPlayer.Get().GetGameStage());
 		Assert.False(tPlayer.Get().IsChapterUnlocked(tGameData.eChapter.LockedDoor));
 
-		// levels.txt: the Lift Shaft requires two
+		// levels.txt: the Lift Shaft requires three, when its mid-chapter conversation plays first
 		Solve(tGameData.eChapter.LiftShaft, 1);
+		Solve(tGameData.eChapter.LiftShaft, 2);
+		Assert.Contains("text Bubble1: hq: Three circuits done.", m_output.ToString());
+		Assert.DoesNotContain("The lift is free.", m_output.ToString());
+		Taps(1);
 		Assert.True(tPlayer.Get().IsChapterUnlocked(tGameData.eChapter.LockedDoor));
 		Assert.Contains("text Bubble1: hq: The lift is free.", m_output.ToString());
 		Taps(2);
@@ -121,5 +125,12 @@ public class MapTests
 			Assert.Equal(i < 3 ? 120.0f : -1.0f, tPlayer.Get().GetBestTime(tGameData.Get().GetPuzzleID(tGameData.eChapter.LiftShaft, i)));
 		}
 		Assert.Equal(-1.0f, tPlayer.Get().GetBestTime(tGameData.Get().GetPuzzleID(tGameData.eChapter.LockedDoor, 0)));
+
+		// Every stage's fake times index puzzles that levels.txt gives its chapters
+		foreach (tGameData.eGameStage stage in Enum.GetValues(typeof(tGameData.eGameStage)))
+		{
+			tGameData.Get().CheatGameStage(stage);
+		}
+		Assert.True(tPlayer.Get().IsChapterUnlocked(tGameData.eChapter.Bomb));
 	}
 }
