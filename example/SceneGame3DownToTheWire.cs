@@ -17,6 +17,7 @@ public static partial class Scenes
 		control.m_parallaxMode = tMapScreen.eParallaxMode.MoveCamera;
 		control.m_editorBits = Make.Obj("EditorBits", control.gameObject, 0, 0);
 		GameObject button = Make.Box("NewObjectButton", control.m_editorBits, 1.45f, 0, 0.3f, 0.3f);
+		button.transform.localPosition = new Vector3(1.45f, 0, -1);		// a terminal placed from it stays before the grid's box, to be grabbed again
 		// The one palette piece, a terminal of the first colour, as SetUpLevel colours it
 		tWireObj palette = WirePiece(button.AddComponent<tWireObj>(), button);
 		palette.m_ID = (int)tWireObj.eObjType.Terminal;

@@ -27,7 +27,7 @@ public static partial class Scenes
 		manager.m_gridHeight = 6;
 		manager.m_gridCells = Make.Box("Grid", manager.gameObject, 0, 0, 7, 6);
 		manager.m_gridCells.GetComponent<BoxCollider>().center = new Vector3(0, 0, -15);		// within CalcMousePos's 15-unit ray, behind a placed piece
-		manager.m_gridObjs = Make.Obj("Objs", manager.gameObject, 0, 0);
+		manager.m_gridObjs = Make.Obj("Objs", manager.gameObject, 0, 0, tGlobals.Get().m_bEditing ? -20 : 0);	// the editor's pieces, loaded or moved, stand 20 nearer than their cells
 		manager.m_colours = new Color[] { Color.red, Color.green, Color.blue, Color.yellow };
 		string[] colours = { "Red", "Green", "Blue", "Yellow" };
 		manager.m_cellPrefab = ChemicalPiece(Make.Prefab("Cell"), tChemicalObj.eObjType.Cell, 0, null);
@@ -36,7 +36,7 @@ public static partial class Scenes
 		for (int i = 0; i < colours.Length; i++)
 		{
 			manager.m_tilePrefabs[i] = ChemicalPiece(Make.Prefab(colours[i]), tChemicalObj.eObjType.Tile, i, colours[i]);
-			manager.m_tilePrefabs[i].m_camera = camera;		// the manager, not the button manager, presses a level's tile: else an editor drag goes by the 2D camera
+			manager.m_tilePrefabs[i].m_camera = camera;		// in play the manager, not the button manager, presses a tile, which drags by this camera
 		}
 
 		// Palette right of the grid: a wall at screen (880, 480), then a tile of each colour down to (880, 160)
@@ -69,6 +69,10 @@ public static partial class Scenes
 		piece.m_snapX = -1;
 		if (look != null)
 		{
+			if (tGlobals.Get().m_bEditing)
+			{
+				obj.AddComponent<BoxCollider>();		// the button manager presses an editor's piece, wall or tile, before the grid's box
+			}
 			piece.m_colourObj = Make.Box(look, obj, 0, 0, 0.8f, 0.8f);
 			piece.m_colourObj.transform.localPosition = new Vector3(0, 0, 2);
 			piece.m_colourObj.AddComponent<MeshRenderer>();

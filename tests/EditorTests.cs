@@ -116,19 +116,24 @@ public class EditorTests : IDisposable
 		Assert.Equal(4, mirror.GetRotation());
 	}
 
-	// Lock Out's cell (x, y) is at (320 + 80 x, 480 - 80 y): level 1's red plug dragged from (0,1) to (1,2)
-	[Fact]
-	public void LockOutMovesAPlugThatWasOnTheGrid()
+	// Level 1's piece dragged twice, then saved with the rest: Lock Out's red plug (cell (x, y) at (320 + 80 x, 480 - 80 y)), Chemical Reaction's
+	// wall at (1,3) (cell at (240 + 80 x, 520 - 80 y)), a terminal from Down To The Wire's palette (cell at (280 + 100 x, 520 - 100 y))
+	[Theory]
+	[InlineData("Game2LockOut", "lock", "320 400 480 320", "480 320 560 480", "Obj,Plug,0,3,0\r\n", 6)]
+	[InlineData("Game6ChemicalReaction", "chemical", "320 280 560 360", "560 360 640 440", "Obj,Wall,0,5,1\r\n", 14)]
+	[InlineData("Game3DownToTheWire", "wire", "849 320 380 320", "380 320 580 420", "Terminal,0,3,1\r\n", 3)]
+	public void APieceMovedTwiceIsSavedWhereItEnds(string scene, string type, string first, string second, string line, int lines)
 	{
 		Host.Output = m_output;
-		Runner.Boot("Game2LockOut", m_prefs, 0, true);
-		Runner.Command("frames 5");
-		Runner.Command("drag 320 400 400 320");
+		Runner.Boot(scene, m_prefs, 0, true);
+		Runner.Command("frames 60");
+		Runner.Command("drag " + first);
+		Runner.Command("drag " + second);
 		Runner.Command("frames 2");
-		Game2LockOutTests.Click(Game2LockOutTests.At("Save"));
-		string saved = File.ReadAllText(m_resources.Level("lock", 1));
-		Assert.Contains("Obj,Plug,0,1,2\r\n", saved);
-		Assert.Equal(6, saved.Split("\r\n", StringSplitOptions.RemoveEmptyEntries).Length);
+		ClickSave();
+		string saved = File.ReadAllText(m_resources.Level(type, 1));
+		Assert.Contains(line, saved);
+		Assert.Equal(lines, saved.Split("\r\n", StringSplitOptions.RemoveEmptyEntries).Length);		// no piece lost or left behind
 	}
 
 	// Chemical Reaction's cell (x, y) is at (240 + 80 x, 520 - 80 y); the palette at x 880, a wall then red, green, blue, yellow tiles

@@ -317,6 +317,7 @@ public class tLOGameManager : MonoBehaviour
 						Vector3 tpos = targBut.transform.position;
 						tpos.z -= 2.0f;
 						potObj.transform.position = tpos;
+						SnapObjectToGrid(potObj);
 
 						if(m_objs.Contains(potObj) == false)
 						{
