@@ -39,11 +39,11 @@ public static class Common
 		{
 			border.m_bits[i] = Make.Obj(bits[i], border.gameObject, 0, 0);
 		}
-		// The frame's edges reach 4 px into the screen: thin colliders there, so look shows where they lie
-		Edge(border.m_bits[1], 0, -2, 960, 4);
-		Edge(border.m_bits[6], 0, 2, 960, 4);
-		Edge(border.m_bits[3], 2, 0, 4, 640);
-		Edge(border.m_bits[4], -2, 0, 4, 640);
+		// The frame's edges reach 4 px into the screen: thin colliders there, screen-long at the border's half scale, so look shows where they lie
+		Edge(border.m_bits[1], 0, -2, 1920, 4);
+		Edge(border.m_bits[6], 0, 2, 1920, 4);
+		Edge(border.m_bits[3], 2, 0, 4, 1280);
+		Edge(border.m_bits[4], -2, 0, 4, 1280);
 
 		tMessageBox box = Make.Obj("MessageBox", root, 0, 0, -6).AddComponent<tMessageBox>();
 		box.m_title = Text("MessageTitle", box.gameObject, 0, 80);

@@ -75,7 +75,7 @@ public static class Runner
 				Command("up");
 				break;
 			case "key": Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Host.Frame(); break;
-			case "type": Host.Type(line.Trim().Substring(5).Replace("\\b", "\b").Replace("\\n", "\n")); Host.Frame(); break;
+			case "type": Host.Type(line.TrimStart().PadRight(5).Substring(5).Replace("\\b", "\b").Replace("\\n", "\n")); Host.Frame(); break;
 			case "screen": Host.SetScreen(int.Parse(w[1]), int.Parse(w[2])); Host.Frame(); break;
 			case "look": foreach (string l in Host.Look()) Host.Print(l); break;
 			default: Host.Print("error: unknown command " + line.Trim()); break;

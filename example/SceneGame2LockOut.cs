@@ -37,8 +37,8 @@ public static partial class Scenes
 		manager.m_objPrefabs = new tLOObj[(int)tLOObj.eObjType.Max];
 		for (int i = 0; i < manager.m_objPrefabs.Length; i++)
 		{
-			// A piece's box sits on a child named for it, so look tells them apart (the floor has none, and counts
-			// as an empty cell, which the manager saves as nothing); its snap distance and drag camera are set, as the
+			// A piece's box sits on a child named for it, so look tells them apart (the floor has none, and the
+			// manager saves it as nothing); its snap distance and drag camera are set, as the
 			// piece has no box of its own for the button manager to meet (an editor drag would go by the 2D camera)
 			tLOObj.eObjType type = (tLOObj.eObjType)i;
 			GameObject prefab = Make.Prefab(type.ToString());
@@ -46,7 +46,7 @@ public static partial class Scenes
 			{
 				Make.Box(type.ToString(), prefab, 0, 0, 1, 1);
 			}
-			manager.m_objPrefabs[i] = LOPiece(prefab, type == tLOObj.eObjType.Floor ? tLOObj.eObjType.Cell : type);
+			manager.m_objPrefabs[i] = LOPiece(prefab, type);
 			manager.m_objPrefabs[i].m_snapDistance = 0.5f;
 			manager.m_objPrefabs[i].m_camera = control.m_game3DCamera;
 		}

@@ -121,7 +121,7 @@ public class EditorTests : IDisposable
 	[Theory]
 	[InlineData("Game2LockOut", "lock", "320 400 480 320", "480 320 560 480", "Obj,Plug,0,3,0\r\n", 6)]
 	[InlineData("Game6ChemicalReaction", "chemical", "320 280 560 360", "560 360 640 440", "Obj,Wall,0,5,1\r\n", 14)]
-	[InlineData("Game3DownToTheWire", "wire", "849 320 380 320", "380 320 580 420", "Terminal,0,3,1\r\n", 3)]
+	[InlineData("Game3DownToTheWire", "wire", "849 320 380 320", "380 320 580 420", "Terminal,0,3,1\r\n", 5)]
 	public void APieceMovedTwiceIsSavedWhereItEnds(string scene, string type, string first, string second, string line, int lines)
 	{
 		Host.Output = m_output;

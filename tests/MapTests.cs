@@ -32,6 +32,18 @@ public class MapTests
 		Run("frames 60");
 	}
 
+	// tAnchor fits the level panel to the screen the map starts on, from its 3:4 reference
+	[Fact]
+	public void TheLevelPanelFitsAScreenTwiceAsWideAsHigh()
+	{
+		Start("MainMenu");
+		Host.SetScreen(1280, 640);
+		Application.LoadLevel("MapScreen1LiftShaft");
+		Run("frames 60");
+		tAnchor panel = Array.Find((tAnchor[])UnityEngine.Object.FindObjectsOfType(typeof(tAnchor)), a => a.name == "LevelPanel");
+		Assert.Equal(165 * 2.0f / 0.75f, panel.transform.localPosition.x, 2);
+	}
+
 	static void Solve(tGameData.eChapter chapter, int index)
 	{
 		// As tGameControl does on completion, then back to the map
@@ -83,7 +95,7 @@ public class MapTests
 		// levels.txt: the Lift Shaft requires three, when its mid-chapter conversation plays first
 		Solve(tGameData.eChapter.LiftShaft, 1);
 		Solve(tGameData.eChapter.LiftShaft, 2);
-		Assert.Contains("text Bubble1: hq: Three circuits done.", m_output.ToString());
+		Assert.Contains("text Bubble1: hq: Three circuits done, and the lift is moving again.", m_output.ToString());
 		Assert.DoesNotContain("The lift is free.", m_output.ToString());
 		Taps(1);
 		Assert.True(tPlayer.Get().IsChapterUnlocked(tGameData.eChapter.LockedDoor));

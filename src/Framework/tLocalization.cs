@@ -61,9 +61,9 @@ public class tLocalization : MonoBehaviour {
 		"en",
 		"fr",
 		"it",
-		"ge",
-		"sp",
-		"pb",
+		"de",
+		"es",
+		"pt",
 		"ko"
 	};
 
@@ -196,7 +196,9 @@ public class tLocalization : MonoBehaviour {
                         textMesh.renderer.sharedMaterial = reusableMaterial;
                     }
 
-                    textMesh.characterSize *= 2;
+                    if (textMesh.font != m_LoadedFont) {
+                        textMesh.characterSize *= 2;
+                    }
                     textMesh.font = m_LoadedFont;
                 }
             }

@@ -248,7 +248,7 @@ public class tScrollList : MonoBehaviour
                     m_offset += itemSizeOffset;
                 }
                 else {
-                    m_offset -= m_topPosLimit - newPos;
+                    m_offset += m_topPosLimit - newPos;
                     m_velocity = 0f;
                     newPos = m_topPosLimit;
                     if (m_state.GetMain() == (int)eState.Moving) {

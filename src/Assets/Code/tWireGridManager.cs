@@ -550,6 +550,8 @@ public class tWireGridManager : MonoBehaviour
 			}
 
 			m_numPaths = 0;
+			m_bugAppearTime = 0.0f;
+			m_bugRemainTime = 0.0f;
 			m_cellScale = 5.0f / (float) m_gridWidth;
 
 			m_grid = new tWireObj [m_gridWidth, m_gridHeight];
@@ -1098,6 +1100,8 @@ public class tWireGridManager : MonoBehaviour
 		
 		text += "Width," + m_gridWidth + "\r\n";
 		text += "Height," + m_gridHeight + "\r\n";
+		text += "BugAppear," + m_bugAppearTime + "\r\n";
+		text += "BugRemain," + m_bugRemainTime + "\r\n";
 		
 		for (int i = 0; i < m_objs.Count; i++)
 		{

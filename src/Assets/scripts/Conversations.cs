@@ -39,7 +39,7 @@ public class tConversations : MonoBehaviour
 		// each line is two bits
 		for(int layer=0;layer<lines.Length;layer++)
 		{
-			string[] items = lines[layer].Split(',');
+			string[] items = lines[layer].Split(new char[] { ',' }, 2);
 			if ( items.Length == 2 )
 			{
 				if ( items[0].ToLower() == "conversation" )

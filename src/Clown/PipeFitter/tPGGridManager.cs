@@ -168,7 +168,7 @@ public class tPGGridManager : MonoBehaviour
 	{
 		if( m_waterObj != null )
 		{
-			if( m_numBulbsTotal > 1 )
+			if( m_numBulbsTotal > 0 )
 			{
 				float targetLevel		= (float)m_numBulbsCorrect / (float)m_numBulbsTotal;
 				targetLevel				= 1f - targetLevel;

@@ -219,6 +219,7 @@ public class tPlayer : MonoBehaviour
 			{
 				m_gameList[g].m_gameLevelList[l].m_bUnlocked = false;
 				m_gameList[g].m_gameLevelList[l].m_bestTime = -1.0f;
+				m_gameList[g].m_gameLevelList[l].m_totalPlayed = 0;
 			}
 			tGlobals.Get().m_hubSelectedType[g] = tGameData.eGameType.None;
 		}

@@ -452,6 +452,12 @@ public class tLOGameManager : MonoBehaviour
 							type = tLOObj.eObjType.Socket;
 						}
 						break;
+
+						case "Locked":
+						{
+							type = tLOObj.eObjType.Locked;
+						}
+						break;
 					}
 
 					int colNum = System.Convert.ToInt32(elements[2]);
@@ -493,7 +499,7 @@ public class tLOGameManager : MonoBehaviour
 
 
                             // turn old pointer object off
-                            Destroy(baseObj);
+                            Destroy(baseObj.gameObject);
 
                             // place new object in grid
                             SetCell(gridX, gridY, newObj);
@@ -654,7 +660,7 @@ public class tLOGameManager : MonoBehaviour
         string buff = string.Empty;
         if (obj != null)
         {
-            if (obj.GetObjType() != tLOObj.eObjType.Cell)
+            if (obj.GetObjType() != tLOObj.eObjType.Cell && obj.GetObjType() != tLOObj.eObjType.Floor)
             {
                 buff += "Obj," + names[(int)obj.GetObjType()] + ",";
                 buff += obj.GetColourNumber() + ",";

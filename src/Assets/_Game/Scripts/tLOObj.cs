@@ -299,7 +299,7 @@ public class tLOObj : tButton
 	                            }
 	                    }
 
-	                    transform.position = posn;
+	                    transform.localPosition = posn;
 	                    break;
 	                }
     }

@@ -334,7 +334,7 @@ public class tChemicalObj : tButton
 					break;
 				}
 				
-				transform.position = pos;
+				transform.localPosition = pos;
 			
 				break;
 			}

@@ -15,7 +15,7 @@ public class tAnchor : MonoBehaviour
 	
 	void Awake()
 	{
-		m_lastAspect = Screen.width / Screen.height;
+		m_lastAspect = 0.0f;	// no screen has it, so the first Update fits the screen
 
 		m_initialPos = transform.localPosition;
 		m_initialScale = transform.localScale;

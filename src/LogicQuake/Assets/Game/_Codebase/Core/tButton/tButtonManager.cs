@@ -227,7 +227,7 @@ public class tButtonManager : MonoBehaviour
 								pButton = pFoundButton;
 							}
 		
-							if( pButton != null)
+							if( pButton != null && pButton == pFoundButton)
 							{
 								pButton.m_camera = camera;
 							}

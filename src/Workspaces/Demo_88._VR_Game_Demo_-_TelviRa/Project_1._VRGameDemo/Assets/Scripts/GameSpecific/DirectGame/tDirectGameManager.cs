@@ -225,14 +225,17 @@ public class tDirectGameManager : MonoBehaviour
 						float dist0 = DistanceToLine(m_powerPos[i], m_powerPos[i2], m_objs[ii].transform.localPosition);
 						if (dist0 < 0.5f*0.25f)
 						{
+							if (!bLitObjs[ii])
+							{
+								numLit++;
+							}
 							bLitObjs[ii] = true;
-							numLit++;
 						}
 					}
 				}
 			}
 
-			float lightness = (float)numLit / (float)numPower;
+			float lightness = (numPower > 0) ? (float)numLit / (float)numPower : 0.0f;
 			Color col = new Color(0.5f*lightness, 0.5f*(1.0f-lightness), 0.0f, 0.5f);
 			for (int i=0; i<numObjs; i++)
 			{
