@@ -125,7 +125,7 @@ public class tScrollList : MonoBehaviour
                 break;
 
             case eState.Moving:
-                int diff = (int)m_moveToNode - m_topItemIndex;
+                int diff = m_moveToNode - m_topItemIndex;
                 m_velocity = diff * 10f;
                 if (m_bHorizontal) {
                     m_velocity = -m_velocity;
@@ -349,7 +349,7 @@ public class tScrollList : MonoBehaviour
 
         int lastItemIndex = m_topItemIndex + (m_maxScreenItems - 1);
         if (lastItemIndex < m_numListItems) {
-            GameObject newButton = m_createItemCallback((int)lastItemIndex);
+            GameObject newButton = m_createItemCallback(lastItemIndex);
             BoxCollider newBox = newButton.GetComponent<BoxCollider>();
             tButton buttonInScroller = newButton.GetComponent<tButton>();
             buttonInScroller.SetScrollList(this);
@@ -357,7 +357,7 @@ public class tScrollList : MonoBehaviour
             // set parent
             newButton.transform.parent = m_scrollObject.transform;
 
-            BoxCollider testBox = m_listItems[(int)m_maxScreenItems - 1];
+            BoxCollider testBox = m_listItems[m_maxScreenItems - 1];
             if (m_bHorizontal) {
                 itemPos.x += testBox.extents.x - testBox.center.x;  // how far we moved up
                 itemPos.x += newBox.extents.x + newBox.center.x;    // how much room we need above item
@@ -376,7 +376,7 @@ public class tScrollList : MonoBehaviour
             }
             newButton.transform.localPosition = itemPos;
 
-            m_listItems[(int)m_maxScreenItems - 1] = newBox;
+            m_listItems[m_maxScreenItems - 1] = newBox;
             if(m_postCreateCallback != null) {
                 m_postCreateCallback(newButton);
             }
@@ -397,7 +397,7 @@ public class tScrollList : MonoBehaviour
         if (newItemIndex < 0) {
             newItemIndex = 0;
         }
-        GameObject newButton = m_createItemCallback((int)newItemIndex);
+        GameObject newButton = m_createItemCallback(newItemIndex);
         BoxCollider newBox = newButton.GetComponent<BoxCollider>();
         tButton buttonInScroller = newButton.GetComponent<tButton>();
         buttonInScroller.SetScrollList(this);
@@ -414,10 +414,10 @@ public class tScrollList : MonoBehaviour
         }
 
         // shuffle items up one
-        BoxCollider oldItem = m_listItems[(int)m_maxScreenItems - 1];
+        BoxCollider oldItem = m_listItems[m_maxScreenItems - 1];
         Vector3 itemPos;
 
-        for (int i = (int)m_maxScreenItems - 1; i > 0; i--) {
+        for (int i = m_maxScreenItems - 1; i > 0; i--) {
             m_listItems[i] = m_listItems[i - 1];
             itemPos = m_listItems[i].transform.localPosition;
             if (m_bHorizontal) {
@@ -502,7 +502,7 @@ public class tScrollList : MonoBehaviour
         m_totalItemsHeight = 0f;
         int itemIndex = m_topItemIndex;
         for (int i = 0; i < numItemsToCreate; i++) {
-            GameObject newButton = m_createItemCallback((int)itemIndex);
+            GameObject newButton = m_createItemCallback(itemIndex);
             BoxCollider newBox = newButton.GetComponent<BoxCollider>();
             tButton buttonInScroller = newButton.GetComponent<tButton>();
             buttonInScroller.SetScrollList(this);
@@ -529,7 +529,7 @@ public class tScrollList : MonoBehaviour
             }
             itemIndex++;
         }
-        m_fidgetState.SetMain(0);
+        m_fidgetState.SetMain((int)eFidgetState.Idle);
     }
 
     void SetPressedItem(tButton button) {
@@ -567,7 +567,7 @@ public class tScrollList : MonoBehaviour
                 break;
             case eFidgetState.Fidget:
                 if (bMoving) {
-                    m_fidgetState.SetMain(0);
+                    m_fidgetState.SetMain((int)eFidgetState.Idle);
                 }
                 Vector3 position = m_scrollObject.transform.localPosition;
 
