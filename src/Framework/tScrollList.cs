@@ -227,17 +227,17 @@ public class tScrollList : MonoBehaviour
         float itemSize = m_listItems[0].size.y;
 
         if (m_totalItemsHeight < (m_topPosLimit - m_bottomPosLimit)) {        // fixed position
-            float minTotalHeight = m_topPosLimit;
-            float maxTotalHeight = m_bottomPosLimit + m_totalItemsHeight;
-            if (newPos > minTotalHeight) {
+            float highestPos = m_topPosLimit;
+            float lowestPos = m_bottomPosLimit + m_totalItemsHeight;
+            if (newPos > highestPos) {
                 float offset = newPos - m_topPosLimit;
                 m_offset -= offset;
                 newPos = m_topPosLimit;
             }
-            else if (newPos < maxTotalHeight) {
-                float offset = maxTotalHeight - newPos;
+            else if (newPos < lowestPos) {
+                float offset = lowestPos - newPos;
                 m_offset += offset;
-                newPos = maxTotalHeight;
+                newPos = lowestPos;
             }
         }
         else {
@@ -357,9 +357,9 @@ public class tScrollList : MonoBehaviour
             // set parent
             newButton.transform.parent = m_scrollObject.transform;
 
-            BoxCollider testBox = m_listItems[m_maxScreenItems - 1];
+            BoxCollider lastBox = m_listItems[m_maxScreenItems - 1];
             if (m_bHorizontal) {
-                itemPos.x += testBox.extents.x - testBox.center.x;  // how far we moved up
+                itemPos.x += lastBox.extents.x - lastBox.center.x;  // how far we moved up
                 itemPos.x += newBox.extents.x + newBox.center.x;    // how much room we need above item
                 itemPos.y = 0f;
                 itemPos.z = 0f;
@@ -368,7 +368,7 @@ public class tScrollList : MonoBehaviour
             }
             else {
                 itemPos.x = 0f;
-                itemPos.y -= testBox.extents.y - testBox.center.y;  // how far we moved up
+                itemPos.y -= lastBox.extents.y - lastBox.center.y;  // how far we moved up
                 itemPos.y -= (newBox.extents.y + newBox.center.y);    // how much room we need above item
                 itemPos.z = 0f;
                 m_totalItemsHeight -= oldBoxStorage.size.y; //adjust stored bounding box height
