@@ -151,14 +151,14 @@ public class tEditBox : MonoBehaviour
 			if( Application.platform == RuntimePlatform.IPhonePlayer ||
 				Application.platform == RuntimePlatform.Android)
 			{
-				TouchScreenKeyboardType kbType2 =
+				TouchScreenKeyboardType touchKeyboardType =
 					kbType == eKeyboardType.Email ? TouchScreenKeyboardType.EmailAddress : TouchScreenKeyboardType.NamePhonePad;
 
 				bool bPassWord = kbType == eKeyboardType.Password;
 
 				// NOTE : The iOS keyboard and how it interacts with what the user sees is actually quite complex
 				//
-				m_keyboard = TouchScreenKeyboard.Open( m_inputString, kbType2, false, false, bPassWord, false, "");
+				m_keyboard = TouchScreenKeyboard.Open( m_inputString, touchKeyboardType, false, false, bPassWord, false, "");
 			}
 			else
 			{

@@ -68,15 +68,15 @@ public class tFacebook : MonoBehaviour
 	// FB Functionality
 	//
 
-	public void PostMessage( string mess, Action<string, object> completionHandler)
+	public void PostMessage( string message, Action<string, object> completionHandler)
 	{
-		Facebook.instance.postMessage( mess, completionHandler);
+		Facebook.instance.postMessage( message, completionHandler);
 	}
 
-	public void PostImage( Byte[] bytes, string mess, Action<string, object> completionHandler)
+	public void PostImage( Byte[] bytes, string message, Action<string, object> completionHandler)
 	{
 		tLog.Log( "tFacebook PostImage");
-		Facebook.instance.postImage( bytes, mess, completionHandler);
+		Facebook.instance.postImage( bytes, message, completionHandler);
 	}
 	
 	public void PostMessageWithLink( string message, string link, string linkName, Action<string, object> completionHandler)

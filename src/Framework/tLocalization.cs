@@ -133,17 +133,15 @@ public class tLocalization : MonoBehaviour {
         InitTextMeshes(tGlobals.Get().gameObject);
     }
 
-    void LoadLocalization(string strLanuage) {
+    void LoadLocalization(string strPath) {
         m_stringMap.Clear();
-        TextAsset asset = (TextAsset)Resources.Load(strLanuage);
+        TextAsset asset = (TextAsset)Resources.Load(strPath);
         string strText = asset.text.Replace("\r", string.Empty);
         string[] strLines = strText.Split('\n');
         for (int i = 0; i < strLines.Length; i++) {
             string[] keyval = strLines[i].Split('\t');
             if (keyval.Length == 2 && keyval[0] != string.Empty) {
-                string step1 = keyval[1].Replace("\\n", "\n");
-                string step2 = step1.Replace("’", "'");
-                m_stringMap.Add(keyval[0], step2);
+                m_stringMap.Add(keyval[0], keyval[1].Replace("\\n", "\n").Replace("’", "'"));
 
             }
         }

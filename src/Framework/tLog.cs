@@ -116,27 +116,27 @@ public class tLog : MonoBehaviour
             }
 
             if (s_logType != eType.None) {
-                GUIStyle textColor = new GUIStyle();
-                textColor.font = m_debugFont;
-                textColor.normal.textColor = Color.black;
+                GUIStyle textStyle = new GUIStyle();
+                textStyle.font = m_debugFont;
+                textStyle.normal.textColor = Color.black;
 
                 // draw a shadow background
                 GUILayout.BeginArea(new Rect(Screen.width / 8, 20, Screen.width, Screen.height));
-                GUILayout.Label(s_logTypes[(int)s_logType], textColor);
+                GUILayout.Label(s_logTypes[(int)s_logType], textStyle);
                 for (int i = 0; i < m_maxStrings; i++) {
                     if (m_logStrings[(int)s_logType, i] != null) {
-                        GUILayout.Label(m_logStrings[(int)s_logType, i], textColor);
+                        GUILayout.Label(m_logStrings[(int)s_logType, i], textStyle);
                     }
                 }
                 GUILayout.EndArea();
 
                 // draw the debug text on top
                 GUILayout.BeginArea(new Rect(Screen.width / 8 - 2, 18, Screen.width, Screen.height));
-                textColor.normal.textColor = Color.white;
-                GUILayout.Label(s_logTypes[(int)s_logType], textColor);
+                textStyle.normal.textColor = Color.white;
+                GUILayout.Label(s_logTypes[(int)s_logType], textStyle);
                 for (int i = 0; i < m_maxStrings; i++) {
                     if (m_logStrings[(int)s_logType, i] != null) {
-                        GUILayout.Label(m_logStrings[(int)s_logType, i], textColor);
+                        GUILayout.Label(m_logStrings[(int)s_logType, i], textStyle);
                     }
                 }
                 GUILayout.EndArea();

@@ -22,10 +22,10 @@ public class ScreenAnchor : MonoBehaviour
 		{
 			Camera camera = tGlobals.Get().m_2DCamera;
 			
-	    	CameraAspectScript cas = camera.GetComponent<CameraAspectScript>();
+	    	CameraAspectScript aspectScript = camera.GetComponent<CameraAspectScript>();
 	    	
 			Vector3 pos = m_origin;
-			pos.y *= cas.m_ratio;
+			pos.y *= aspectScript.m_ratio;
 			
 			transform.position = pos;
 		}
