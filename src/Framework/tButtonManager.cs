@@ -56,7 +56,7 @@ public class tButtonManager : MonoBehaviour
 
 	public bool IsDragging()
 	{
-		return m_state.GetMain() == (int)eState.Pressed ? true : false;
+		return m_state.GetMain() == (int)eState.Pressed;
 	}
 
 	void Awake()
@@ -196,7 +196,6 @@ public class tButtonManager : MonoBehaviour
 
 	private tButton GetMouseOnButton( Vector3 mousePos)
 	{
-		Vector3 pos = mousePos;
 		Ray ray = new Ray( Vector3.zero, Vector3.up);
 		RaycastHit hit = new RaycastHit();
 		
@@ -210,11 +209,9 @@ public class tButtonManager : MonoBehaviour
 		
 				if( camera != null && camera.enabled)
 				{
-					ray = camera.ScreenPointToRay( pos);
+					ray = camera.ScreenPointToRay( mousePos);
 					
-					int cameraMask = camera.cullingMask;
-					
-					if( Physics.Raycast( ray, out hit, 1500, cameraMask))
+					if( Physics.Raycast( ray, out hit, 1500, camera.cullingMask))
 					{
 						GameObject pObj = hit.collider.gameObject;
 		

@@ -30,9 +30,7 @@ public class tAnchor : MonoBehaviour
 		{
 			if (m_bAnchorPos)
 			{
-				Vector3 pos = m_initialPos * aspect / m_initialAspect;
-	
-				transform.localPosition = pos;
+				transform.localPosition = m_initialPos * aspect / m_initialAspect;
 			}
 			
 			if (m_bAnchorScale)
