@@ -7,7 +7,7 @@ public class tLQGameManager : MonoBehaviour
 
 	public void Play()
 	{
-		this.m_state.SetMain(1);
+		this.m_state.SetMain((int)eState.StartPlay);
 	}
 
 	public void AddObj(tLQObj obj)
@@ -17,7 +17,7 @@ public class tLQGameManager : MonoBehaviour
 
 	public bool InputAllowed()
 	{
-		return this.m_state.GetMain() == 2 || this.m_state.GetMain() == 3 || this.m_state.GetMain() == 4;
+		return this.m_state.GetMain() == (int)eState.Playing || this.m_state.GetMain() == (int)eState.Debounce || this.m_state.GetMain() == (int)eState.Pressed;
 	}
 
 	public static tLQGameManager Get()
@@ -36,11 +36,11 @@ public class tLQGameManager : MonoBehaviour
 		int i = 0;
 		bool mouseDown = Input.GetMouseButton(0);
 		this.CalcMousePos();
-		switch (this.m_state.GetMain())
+		switch ((eState)this.m_state.GetMain())
 		{
-		case 0:
+		case eState.Idle:
 			break;
-		case 1:
+		case eState.StartPlay:
 			switch (this.m_state.GetSub())
 			{
 			case 0:
@@ -89,13 +89,13 @@ public class tLQGameManager : MonoBehaviour
 					tButtonManager.Get().Initialise();
 					tSound.Get().PlayLevelMusic(tLevelSound.eMusic.ThemeTune);
 					tGameControl.Get().SetTimerRunning(true);
-					this.m_state.SetMain(2);
+					this.m_state.SetMain((int)eState.Playing);
 				}
 				break;
 			}
 			}
 			break;
-		case 2:
+		case eState.Playing:
 			if (tGameControl.Get().m_bEditing)
 			{
 				this.UpdateEditorLogic();
@@ -111,30 +111,30 @@ public class tLQGameManager : MonoBehaviour
 						this.m_mouseOnObj = mouseOnObj;
 						this.m_mouseOnObj.Pressed(this.m_mousePos);
 						this.m_mousePressedPos = this.m_mousePos;
-						this.m_state.SetMain(4);
+						this.m_state.SetMain((int)eState.Pressed);
 						this.m_bDraggingDirtyFlag = false;
 					}
 					else
 					{
-						this.m_state.SetMain(3);
+						this.m_state.SetMain((int)eState.Debounce);
 					}
 				}
 				this.UpdateLevelLogic();
 			}
 			this.UpdateLaser();
 			break;
-		case 3:
+		case eState.Debounce:
 			if (!mouseDown)
 			{
-				this.m_state.SetMain(2);
+				this.m_state.SetMain((int)eState.Playing);
 			}
 			this.UpdateLevelLogic();
 			this.UpdateLaser();
 			break;
-		case 4:
+		case eState.Pressed:
 			if (this.m_mouseOnObj == null)
 			{
-				this.m_state.SetMain(3);
+				this.m_state.SetMain((int)eState.Debounce);
 			}
 			else if (mouseDown && this.m_bMouseValid)
 			{
@@ -164,12 +164,12 @@ public class tLQGameManager : MonoBehaviour
 				}
 				this.m_bLaserDirty = true;
 				this.m_mouseOnObj = null;
-				this.m_state.SetMain(2);
+				this.m_state.SetMain((int)eState.Playing);
 			}
 			this.UpdateLevelLogic();
 			this.UpdateLaser();
 			break;
-		case 5:
+		case eState.Completed:
 			if (this.m_state.GetSub() == 0)
 			{
 				this.m_background.Play("success");
@@ -182,7 +182,7 @@ public class tLQGameManager : MonoBehaviour
 				this.m_state.IncSub();
 			}
 			break;
-		case 6:
+		case eState.Bomb:
 		{
 			int sub = this.m_state.GetSub();
 			if (sub != 0)
@@ -213,7 +213,7 @@ public class tLQGameManager : MonoBehaviour
 			}
 			break;
 		}
-		case 7:
+		case eState.Failed:
 		{
 			int sub = this.m_state.GetSub();
 			if (sub != 0)
@@ -435,7 +435,7 @@ public class tLQGameManager : MonoBehaviour
 	{
 		tLQObj cell = this.GetCell(x0, y0);
 		tLQObj cell2 = this.GetCell(x1, y1);
-		tLQObj beam = (tLQObj)UnityEngine.Object.Instantiate(this.m_objPrefabs[10]);
+		tLQObj beam = (tLQObj)UnityEngine.Object.Instantiate(this.m_objPrefabs[(int)tLQObj.eObjType.Beam]);
 		beam.Show(true);
 		beam.transform.parent = this.m_gridBeams.transform;
 		Vector3 delta = cell2.transform.localPosition - cell.transform.localPosition;
@@ -504,7 +504,7 @@ public class tLQGameManager : MonoBehaviour
 			this.m_bombTimer += tGameTime.Get().Delta();
 			if (this.m_bombTimer > 2f)
 			{
-				this.m_state.SetMain(6);
+				this.m_state.SetMain((int)eState.Bomb);
 			}
 		}
 	}
@@ -745,13 +745,13 @@ public class tLQGameManager : MonoBehaviour
 
 	private void LevelComplete()
 	{
-		this.m_state.SetMain(5);
+		this.m_state.SetMain((int)eState.Completed);
 		tGameControl.Get().Completed();
 	}
 
 	private void LevelFailed()
 	{
-		this.m_state.SetMain(7);
+		this.m_state.SetMain((int)eState.Failed);
 	}
 
 	public string CreateSaveBuffer()
