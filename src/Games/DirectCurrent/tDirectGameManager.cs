@@ -185,7 +185,7 @@ public class tDirectGameManager : MonoBehaviour
 		if (m_bLaserDirty)
 		{
 			int numObjs = m_objs.Count;
-			int numPower = 0;
+			int numComponents = 0;
 			int numLit = 0;
 			bool[] bLitObjs = new bool[numObjs];
 			for (int i=0; i<numObjs; i++)
@@ -216,14 +216,14 @@ public class tDirectGameManager : MonoBehaviour
 				m_beams[i].transform.localScale = new Vector3(1.0f, length, 1.0f);
 
 				//see how many are touching
-				numPower = 0;
+				numComponents = 0;
 				for (int ii=0; ii<m_objs.Count; ii++)
 				{
 					if (m_objs[ii] != null && m_objs[ii].GetObjType() == tDirectObj.eObjType.Component1)
 					{
-						numPower++;
-						float dist0 = DistanceToLine(m_powerPos[i], m_powerPos[i2], m_objs[ii].transform.localPosition);
-						if (dist0 < 0.5f*0.25f)
+						numComponents++;
+						float distToBeam = DistanceToLine(m_powerPos[i], m_powerPos[i2], m_objs[ii].transform.localPosition);
+						if (distToBeam < 0.5f*0.25f)
 						{
 							if (!bLitObjs[ii])
 							{
@@ -235,7 +235,7 @@ public class tDirectGameManager : MonoBehaviour
 				}
 			}
 
-			float lightness = (numPower > 0) ? (float)numLit / (float)numPower : 0.0f;
+			float lightness = (numComponents > 0) ? (float)numLit / (float)numComponents : 0.0f;
 			Color col = new Color(0.5f*lightness, 0.5f*(1.0f-lightness), 0.0f, 0.5f);
 			for (int i=0; i<numObjs; i++)
 			{
@@ -269,9 +269,9 @@ public class tDirectGameManager : MonoBehaviour
 		int invIndex = 0;
 		if (levelData != null)
 		{
-			string bufferOut = levelData.Replace("\r", string.Empty);
+			string levelText = levelData.Replace("\r", string.Empty);
 
-			string[] lines = bufferOut.Split('\n');
+			string[] lines = levelText.Split('\n');
 			for (int i = 0; i < lines.Length; i++)
 			{
 				string[] items = lines[i].Split(',');

@@ -148,8 +148,8 @@ public class tLQGameManager : MonoBehaviour
 			else
 			{
 				float clickDistance = 0.5f;
-				float magnitude = (this.m_mousePos - this.m_mousePressedPos).magnitude;
-				if (this.m_state.GetTime() < 0.5f && magnitude < clickDistance)
+				float dragDistance = (this.m_mousePos - this.m_mousePressedPos).magnitude;
+				if (this.m_state.GetTime() < 0.5f && dragDistance < clickDistance)
 				{
 					this.m_mouseOnObj.OnClicked();
 				}
@@ -237,9 +237,9 @@ public class tLQGameManager : MonoBehaviour
 			}
 			else
 			{
-				string localizedString = tLocalization.Get().GetLocalizedString("failed");
-				string localizedString2 = tLocalization.Get().GetLocalizedString("try_again");
-				tMessageBox.Get().Open(tMessageBox.eType.YesNo, localizedString, localizedString2);
+				string title = tLocalization.Get().GetLocalizedString("failed");
+				string message = tLocalization.Get().GetLocalizedString("try_again");
+				tMessageBox.Get().Open(tMessageBox.eType.YesNo, title, message);
 				this.m_state.IncSub();
 			}
 			break;
@@ -433,13 +433,13 @@ public class tLQGameManager : MonoBehaviour
 
 	private void DrawLaser(int x0, int y0, int x1, int y1)
 	{
-		tLQObj cell = this.GetCell(x0, y0);
-		tLQObj cell2 = this.GetCell(x1, y1);
+		tLQObj fromCell = this.GetCell(x0, y0);
+		tLQObj toCell = this.GetCell(x1, y1);
 		tLQObj beam = (tLQObj)UnityEngine.Object.Instantiate(this.m_objPrefabs[(int)tLQObj.eObjType.Beam]);
 		beam.Show(true);
 		beam.transform.parent = this.m_gridBeams.transform;
-		Vector3 delta = cell2.transform.localPosition - cell.transform.localPosition;
-		Vector3 localPosition = cell.transform.localPosition + delta * 0.5f;
+		Vector3 delta = toCell.transform.localPosition - fromCell.transform.localPosition;
+		Vector3 localPosition = fromCell.transform.localPosition + delta * 0.5f;
 		beam.transform.localPosition = localPosition;
 		float angle = -Mathf.Atan2(delta.x, delta.y);
 		angle *= 57.29578f;
@@ -455,24 +455,24 @@ public class tLQGameManager : MonoBehaviour
 		int i = 0;
 		if (tButtonManager.Get().m_droppedObject != null)
 		{
-			tLQObj component = tButtonManager.Get().m_droppedObject.GetComponent<tLQObj>();
-			if (component != null)
+			tLQObj dropped = tButtonManager.Get().m_droppedObject.GetComponent<tLQObj>();
+			if (dropped != null)
 			{
-				tButton onTarget = component.m_onTarget;
+				tButton onTarget = dropped.m_onTarget;
 				if (onTarget != null)
 				{
-					if (!this.m_objs.Contains(component))
+					if (!this.m_objs.Contains(dropped))
 					{
-						this.m_objs.Add(component);
+						this.m_objs.Add(dropped);
 					}
 				}
 				else
 				{
-					if (this.m_objs.Contains(component))
+					if (this.m_objs.Contains(dropped))
 					{
-						this.m_objs.Remove(component);
+						this.m_objs.Remove(dropped);
 					}
-					UnityEngine.Object.DestroyObject(component.gameObject);
+					UnityEngine.Object.DestroyObject(dropped.gameObject);
 				}
 				for (i = 0; i < this.m_objs.Count; i++)
 				{
@@ -735,10 +735,10 @@ public class tLQGameManager : MonoBehaviour
 
 	private void OnTargetClicked(tButton button)
 	{
-		tLQObj component = button.GetComponent<tLQObj>();
-		if (component != null && component.m_bCanDrag && button.m_wasOnTarget != null)
+		tLQObj obj = button.GetComponent<tLQObj>();
+		if (obj != null && obj.m_bCanDrag && button.m_wasOnTarget != null)
 		{
-			component.Rotate(-1);
+			obj.Rotate(-1);
 			this.m_bLaserDirty = true;
 		}
 	}

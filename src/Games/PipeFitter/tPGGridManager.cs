@@ -499,8 +499,8 @@ public class tPGGridManager : MonoBehaviour
 			
 			if( bCompleted )
 			{
-				float partFull					= 0.75f + (((float)m_numBulbsCorrect / (float)m_numBulbsTotal) * 0.5f );
-				tSound.Get().PlayLevelSFX( tLevelSound.eSfx.WhatsAppNext, tSound.Priority.Med, partFull );
+				float pitch						= 0.75f + (((float)m_numBulbsCorrect / (float)m_numBulbsTotal) * 0.5f );
+				tSound.Get().PlayLevelSFX( tLevelSound.eSfx.WhatsAppNext, tSound.Priority.Med, pitch );
 			}
 			
 			if( m_numBulbsCorrect >= m_numBulbsTotal )
