@@ -53,7 +53,6 @@ public class tDirectControl : tGameControl
 	
 	public override string CreateSaveBuffer()
 	{
-		string output = tDirectGameManager.Get().CreateSaveBuffer();
-		return output;
+		return tDirectGameManager.Get().CreateSaveBuffer();
 	}
 }

@@ -197,8 +197,7 @@ public class tDirectGameManager : MonoBehaviour
 			{
 				if (m_objs[i] != null && m_objs[i].GetObjType() == tDirectObj.eObjType.Power)
 				{
-					Vector3 pos = m_objs[i].transform.localPosition;
-					m_powerPos.Add(pos);
+					m_powerPos.Add(m_objs[i].transform.localPosition);
 				}
 			}
 			for (int i=0; i<m_beams.Count; i++)
@@ -293,8 +292,7 @@ public class tDirectGameManager : MonoBehaviour
 					newObj.transform.parent = m_grid.transform;
 					if (newObj.GetObjType() == tDirectObj.eObjType.Power && !tGameControl.Get().m_bEditing)
 					{
-						Vector3 newPos = m_inventoryObjs[invIndex].transform.position;
-						newObj.transform.position = newPos;
+						newObj.transform.position = m_inventoryObjs[invIndex].transform.position;
 						if (invIndex < m_inventoryObjs.Length-1)
 						{
 							invIndex++;
@@ -302,8 +300,7 @@ public class tDirectGameManager : MonoBehaviour
 					}
 					else
 					{
-						Vector3 newPos = new Vector3(posX, posY, 0.0f);
-						newObj.transform.localPosition = newPos;
+						newObj.transform.localPosition = new Vector3(posX, posY, 0.0f);
 					}
 					m_objs.Add(newObj);
 				}

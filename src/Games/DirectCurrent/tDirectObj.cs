@@ -58,8 +58,7 @@ public class tDirectObj : tButton
 	public override void UpdateDragging()
 	{
 		Camera camera = (m_camera != null) ? m_camera : tGlobals.Get().m_2DCamera;
-		Vector3 mousePos0 = camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, m_mouseZ));
-		Vector3 mousePos = mousePos0 + m_mouseOffset;
+		Vector3 mousePos = camera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, m_mouseZ)) + m_mouseOffset;
 
 		if (mousePos.x < m_tlLimit.x)
 		{

@@ -439,13 +439,11 @@ public class tLQGameManager : MonoBehaviour
 		beam.Show(true);
 		beam.transform.parent = this.m_gridBeams.transform;
 		Vector3 delta = toCell.transform.localPosition - fromCell.transform.localPosition;
-		Vector3 localPosition = fromCell.transform.localPosition + delta * 0.5f;
-		beam.transform.localPosition = localPosition;
+		beam.transform.localPosition = fromCell.transform.localPosition + delta * 0.5f;
 		float angle = -Mathf.Atan2(delta.x, delta.y);
 		angle *= 57.29578f;
 		beam.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, angle));
-		float magnitude = delta.magnitude;
-		float lengthScale = magnitude / this.m_laserScaleModifier;
+		float lengthScale = delta.magnitude / this.m_laserScaleModifier;
 		beam.transform.localScale = new Vector3(4f, lengthScale, 1f);
 		this.m_beams.Add(beam);
 	}
@@ -458,8 +456,7 @@ public class tLQGameManager : MonoBehaviour
 			tLQObj dropped = tButtonManager.Get().m_droppedObject.GetComponent<tLQObj>();
 			if (dropped != null)
 			{
-				tButton onTarget = dropped.m_onTarget;
-				if (onTarget != null)
+				if (dropped.m_onTarget != null)
 				{
 					if (!this.m_objs.Contains(dropped))
 					{
@@ -514,15 +511,12 @@ public class tLQGameManager : MonoBehaviour
 		Camera game3DCamera = tGameControl.Get().m_game3DCamera;
 		Vector3 mousePosition = Input.mousePosition;
 		this.m_bMouseValid = false;
-		Vector3 position = mousePosition;
 		Ray ray = new Ray(Vector3.zero, Vector3.up);
 		RaycastHit raycastHit = default(RaycastHit);
-		ray = game3DCamera.ScreenPointToRay(position);
-		int cullingMask = game3DCamera.cullingMask;
-		if (Physics.Raycast(ray, out raycastHit, 50f, cullingMask))
+		ray = game3DCamera.ScreenPointToRay(mousePosition);
+		if (Physics.Raycast(ray, out raycastHit, 50f, game3DCamera.cullingMask))
 		{
-			GameObject gameObject = raycastHit.collider.gameObject;
-			if (gameObject)
+			if (raycastHit.collider.gameObject)
 			{
 				this.m_mousePos = raycastHit.point;
 				this.m_bMouseValid = true;
@@ -603,19 +597,12 @@ public class tLQGameManager : MonoBehaviour
 		}
 		if (levelData != null)
 		{
-			string data = levelData;
-			data = data.Replace("\r", string.Empty);
-			string[] lines = data.Split(new char[]
-			{
-				'\n'
-			});
+			string data = levelData.Replace("\r", string.Empty);
+			string[] lines = data.Split('\n');
 			i = 0;
 			while (i < lines.Length)
 			{
-				string[] fields = lines[i].Split(new char[]
-				{
-					','
-				});
+				string[] fields = lines[i].Split(',');
 				if (fields[0] == "Obj")
 				{
 					tLQObj.eObjType objType = tLQObj.eObjType.None;
@@ -688,8 +675,7 @@ public class tLQGameManager : MonoBehaviour
 
 	private tLQObj CreateObjInstance(tLQObj.eObjType objType)
 	{
-		tLQObj obj = (tLQObj)UnityEngine.Object.Instantiate(this.m_objPrefabs[(int)objType]);
-		return obj;
+		return (tLQObj)UnityEngine.Object.Instantiate(this.m_objPrefabs[(int)objType]);
 	}
 
 	public void SnapObjectToGrid(tLQObj obj)

@@ -253,8 +253,7 @@ public class tLQObj : tButton
 	public void PlayDisarmAnim()
 	{
 		string anim = null;
-		tLQObj.eObjType objType = this.m_objType;
-		if (objType == tLQObj.eObjType.Bomb)
+		if (this.m_objType == tLQObj.eObjType.Bomb)
 		{
 			anim = "InactiveEnd";
 		}

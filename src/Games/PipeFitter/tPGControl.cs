@@ -77,7 +77,6 @@ public class tPGControl : tGameControl
 	
 	public override string CreateSaveBuffer()
 	{
-		string output = tPGGridManager.Get().CreateSaveBuffer();
-		return output;
+		return tPGGridManager.Get().CreateSaveBuffer();
 	}
 }
