@@ -7,7 +7,7 @@ public class tLQGameManager : MonoBehaviour
 
 	public void Play()
 	{
-		this.m_state.SetMain(1);
+		this.m_state.SetMain((int)eState.StartPlay);
 	}
 
 	public void AddObj(tLQObj obj)
@@ -17,7 +17,7 @@ public class tLQGameManager : MonoBehaviour
 
 	public bool InputAllowed()
 	{
-		return this.m_state.GetMain() == 2 || this.m_state.GetMain() == 3 || this.m_state.GetMain() == 4;
+		return this.m_state.GetMain() == (int)eState.Playing || this.m_state.GetMain() == (int)eState.Debounce || this.m_state.GetMain() == (int)eState.Pressed;
 	}
 
 	public static tLQGameManager Get()
@@ -36,11 +36,11 @@ public class tLQGameManager : MonoBehaviour
 		int i = 0;
 		bool mouseDown = Input.GetMouseButton(0);
 		this.CalcMousePos();
-		switch (this.m_state.GetMain())
+		switch ((eState)this.m_state.GetMain())
 		{
-		case 0:
+		case eState.Idle:
 			break;
-		case 1:
+		case eState.StartPlay:
 			switch (this.m_state.GetSub())
 			{
 			case 0:
@@ -89,13 +89,13 @@ public class tLQGameManager : MonoBehaviour
 					tButtonManager.Get().Initialise();
 					tSound.Get().PlayLevelMusic(tLevelSound.eMusic.ThemeTune);
 					tGameControl.Get().SetTimerRunning(true);
-					this.m_state.SetMain(2);
+					this.m_state.SetMain((int)eState.Playing);
 				}
 				break;
 			}
 			}
 			break;
-		case 2:
+		case eState.Playing:
 			if (tGameControl.Get().m_bEditing)
 			{
 				this.UpdateEditorLogic();
@@ -111,30 +111,30 @@ public class tLQGameManager : MonoBehaviour
 						this.m_mouseOnObj = mouseOnObj;
 						this.m_mouseOnObj.Pressed(this.m_mousePos);
 						this.m_mousePressedPos = this.m_mousePos;
-						this.m_state.SetMain(4);
+						this.m_state.SetMain((int)eState.Pressed);
 						this.m_bDraggingDirtyFlag = false;
 					}
 					else
 					{
-						this.m_state.SetMain(3);
+						this.m_state.SetMain((int)eState.Debounce);
 					}
 				}
 				this.UpdateLevelLogic();
 			}
 			this.UpdateLaser();
 			break;
-		case 3:
+		case eState.Debounce:
 			if (!mouseDown)
 			{
-				this.m_state.SetMain(2);
+				this.m_state.SetMain((int)eState.Playing);
 			}
 			this.UpdateLevelLogic();
 			this.UpdateLaser();
 			break;
-		case 4:
+		case eState.Pressed:
 			if (this.m_mouseOnObj == null)
 			{
-				this.m_state.SetMain(3);
+				this.m_state.SetMain((int)eState.Debounce);
 			}
 			else if (mouseDown && this.m_bMouseValid)
 			{
@@ -148,8 +148,8 @@ public class tLQGameManager : MonoBehaviour
 			else
 			{
 				float clickDistance = 0.5f;
-				float magnitude = (this.m_mousePos - this.m_mousePressedPos).magnitude;
-				if (this.m_state.GetTime() < 0.5f && magnitude < clickDistance)
+				float dragDistance = (this.m_mousePos - this.m_mousePressedPos).magnitude;
+				if (this.m_state.GetTime() < 0.5f && dragDistance < clickDistance)
 				{
 					this.m_mouseOnObj.OnClicked();
 				}
@@ -164,12 +164,12 @@ public class tLQGameManager : MonoBehaviour
 				}
 				this.m_bLaserDirty = true;
 				this.m_mouseOnObj = null;
-				this.m_state.SetMain(2);
+				this.m_state.SetMain((int)eState.Playing);
 			}
 			this.UpdateLevelLogic();
 			this.UpdateLaser();
 			break;
-		case 5:
+		case eState.Completed:
 			if (this.m_state.GetSub() == 0)
 			{
 				this.m_background.Play("success");
@@ -182,7 +182,7 @@ public class tLQGameManager : MonoBehaviour
 				this.m_state.IncSub();
 			}
 			break;
-		case 6:
+		case eState.Bomb:
 		{
 			int sub = this.m_state.GetSub();
 			if (sub != 0)
@@ -213,7 +213,7 @@ public class tLQGameManager : MonoBehaviour
 			}
 			break;
 		}
-		case 7:
+		case eState.Failed:
 		{
 			int sub = this.m_state.GetSub();
 			if (sub != 0)
@@ -237,9 +237,9 @@ public class tLQGameManager : MonoBehaviour
 			}
 			else
 			{
-				string localizedString = tLocalization.Get().GetLocalizedString("failed");
-				string localizedString2 = tLocalization.Get().GetLocalizedString("try_again");
-				tMessageBox.Get().Open(tMessageBox.eType.YesNo, localizedString, localizedString2);
+				string title = tLocalization.Get().GetLocalizedString("failed");
+				string message = tLocalization.Get().GetLocalizedString("try_again");
+				tMessageBox.Get().Open(tMessageBox.eType.YesNo, title, message);
 				this.m_state.IncSub();
 			}
 			break;
@@ -433,19 +433,17 @@ public class tLQGameManager : MonoBehaviour
 
 	private void DrawLaser(int x0, int y0, int x1, int y1)
 	{
-		tLQObj cell = this.GetCell(x0, y0);
-		tLQObj cell2 = this.GetCell(x1, y1);
-		tLQObj beam = (tLQObj)UnityEngine.Object.Instantiate(this.m_objPrefabs[10]);
+		tLQObj fromCell = this.GetCell(x0, y0);
+		tLQObj toCell = this.GetCell(x1, y1);
+		tLQObj beam = (tLQObj)UnityEngine.Object.Instantiate(this.m_objPrefabs[(int)tLQObj.eObjType.Beam]);
 		beam.Show(true);
 		beam.transform.parent = this.m_gridBeams.transform;
-		Vector3 delta = cell2.transform.localPosition - cell.transform.localPosition;
-		Vector3 localPosition = cell.transform.localPosition + delta * 0.5f;
-		beam.transform.localPosition = localPosition;
+		Vector3 delta = toCell.transform.localPosition - fromCell.transform.localPosition;
+		beam.transform.localPosition = fromCell.transform.localPosition + delta * 0.5f;
 		float angle = -Mathf.Atan2(delta.x, delta.y);
 		angle *= 57.29578f;
 		beam.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, angle));
-		float magnitude = delta.magnitude;
-		float lengthScale = magnitude / this.m_laserScaleModifier;
+		float lengthScale = delta.magnitude / this.m_laserScaleModifier;
 		beam.transform.localScale = new Vector3(4f, lengthScale, 1f);
 		this.m_beams.Add(beam);
 	}
@@ -455,24 +453,23 @@ public class tLQGameManager : MonoBehaviour
 		int i = 0;
 		if (tButtonManager.Get().m_droppedObject != null)
 		{
-			tLQObj component = tButtonManager.Get().m_droppedObject.GetComponent<tLQObj>();
-			if (component != null)
+			tLQObj dropped = tButtonManager.Get().m_droppedObject.GetComponent<tLQObj>();
+			if (dropped != null)
 			{
-				tButton onTarget = component.m_onTarget;
-				if (onTarget != null)
+				if (dropped.m_onTarget != null)
 				{
-					if (!this.m_objs.Contains(component))
+					if (!this.m_objs.Contains(dropped))
 					{
-						this.m_objs.Add(component);
+						this.m_objs.Add(dropped);
 					}
 				}
 				else
 				{
-					if (this.m_objs.Contains(component))
+					if (this.m_objs.Contains(dropped))
 					{
-						this.m_objs.Remove(component);
+						this.m_objs.Remove(dropped);
 					}
-					UnityEngine.Object.DestroyObject(component.gameObject);
+					UnityEngine.Object.DestroyObject(dropped.gameObject);
 				}
 				for (i = 0; i < this.m_objs.Count; i++)
 				{
@@ -504,7 +501,7 @@ public class tLQGameManager : MonoBehaviour
 			this.m_bombTimer += tGameTime.Get().Delta();
 			if (this.m_bombTimer > 2f)
 			{
-				this.m_state.SetMain(6);
+				this.m_state.SetMain((int)eState.Bomb);
 			}
 		}
 	}
@@ -514,15 +511,12 @@ public class tLQGameManager : MonoBehaviour
 		Camera game3DCamera = tGameControl.Get().m_game3DCamera;
 		Vector3 mousePosition = Input.mousePosition;
 		this.m_bMouseValid = false;
-		Vector3 position = mousePosition;
 		Ray ray = new Ray(Vector3.zero, Vector3.up);
 		RaycastHit raycastHit = default(RaycastHit);
-		ray = game3DCamera.ScreenPointToRay(position);
-		int cullingMask = game3DCamera.cullingMask;
-		if (Physics.Raycast(ray, out raycastHit, 50f, cullingMask))
+		ray = game3DCamera.ScreenPointToRay(mousePosition);
+		if (Physics.Raycast(ray, out raycastHit, 50f, game3DCamera.cullingMask))
 		{
-			GameObject gameObject = raycastHit.collider.gameObject;
-			if (gameObject)
+			if (raycastHit.collider.gameObject)
 			{
 				this.m_mousePos = raycastHit.point;
 				this.m_bMouseValid = true;
@@ -603,19 +597,12 @@ public class tLQGameManager : MonoBehaviour
 		}
 		if (levelData != null)
 		{
-			string data = levelData;
-			data = data.Replace("\r", string.Empty);
-			string[] lines = data.Split(new char[]
-			{
-				'\n'
-			});
+			string data = levelData.Replace("\r", string.Empty);
+			string[] lines = data.Split('\n');
 			i = 0;
 			while (i < lines.Length)
 			{
-				string[] fields = lines[i].Split(new char[]
-				{
-					','
-				});
+				string[] fields = lines[i].Split(',');
 				if (fields[0] == "Obj")
 				{
 					tLQObj.eObjType objType = tLQObj.eObjType.None;
@@ -688,8 +675,7 @@ public class tLQGameManager : MonoBehaviour
 
 	private tLQObj CreateObjInstance(tLQObj.eObjType objType)
 	{
-		tLQObj obj = (tLQObj)UnityEngine.Object.Instantiate(this.m_objPrefabs[(int)objType]);
-		return obj;
+		return (tLQObj)UnityEngine.Object.Instantiate(this.m_objPrefabs[(int)objType]);
 	}
 
 	public void SnapObjectToGrid(tLQObj obj)
@@ -735,23 +721,23 @@ public class tLQGameManager : MonoBehaviour
 
 	private void OnTargetClicked(tButton button)
 	{
-		tLQObj component = button.GetComponent<tLQObj>();
-		if (component != null && component.m_bCanDrag && button.m_wasOnTarget != null)
+		tLQObj obj = button.GetComponent<tLQObj>();
+		if (obj != null && obj.m_bCanDrag && button.m_wasOnTarget != null)
 		{
-			component.Rotate(-1);
+			obj.Rotate(-1);
 			this.m_bLaserDirty = true;
 		}
 	}
 
 	private void LevelComplete()
 	{
-		this.m_state.SetMain(5);
+		this.m_state.SetMain((int)eState.Completed);
 		tGameControl.Get().Completed();
 	}
 
 	private void LevelFailed()
 	{
-		this.m_state.SetMain(7);
+		this.m_state.SetMain((int)eState.Failed);
 	}
 
 	public string CreateSaveBuffer()
