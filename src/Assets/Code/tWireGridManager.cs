@@ -225,8 +225,7 @@ public class tWireGridManager : MonoBehaviour
 		Camera camera3D = tGameControl.Get().m_game3DCamera;
 
 		// Screen to world position
-		Vector3 inputVec = Input.mousePosition;
-		Vector3 mouseInput = inputVec;
+		Vector3 mouseInput = Input.mousePosition;
 
 		Ray ray = new Ray(Vector3.zero, Vector3.up);
 		RaycastHit hit = new RaycastHit();

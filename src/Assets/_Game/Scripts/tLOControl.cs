@@ -80,8 +80,6 @@ public class tLOControl : tGameControl
 
     public override string CreateSaveBuffer()
     {
-        string outBuff = tLOGameManager.Get().CreateSaveBuffer();
-
-        return (outBuff);
+        return (tLOGameManager.Get().CreateSaveBuffer());
     }
 }

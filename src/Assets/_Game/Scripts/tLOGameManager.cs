@@ -242,8 +242,7 @@ public class tLOGameManager : MonoBehaviour
     {
         Camera cam = tGameControl.Get().m_game3DCamera;
 
-        Vector3 pos = Input.mousePosition;
-        Vector3 screenPos = pos;
+        Vector3 screenPos = Input.mousePosition;
 
         Ray ray = new Ray(Vector3.zero, Vector3.up);
         RaycastHit hit = new RaycastHit();

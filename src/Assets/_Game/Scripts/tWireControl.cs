@@ -53,8 +53,6 @@ public class tWireControl : tGameControl
 
     public override string CreateSaveBuffer()
     {
-        string outBuff = tWireGridManager.Get().CreateSaveBuffer();
-
-        return (outBuff);
+        return (tWireGridManager.Get().CreateSaveBuffer());
     }
 }

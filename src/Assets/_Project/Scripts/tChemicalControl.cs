@@ -53,8 +53,6 @@ public class tChemicalControl : tGameControl
 
 	public override string CreateSaveBuffer()
 	{
-		string buffer = tChemicalGameManager.Get().CreateSaveBuffer();
-
-		return buffer;
+		return tChemicalGameManager.Get().CreateSaveBuffer();
 	}
 }

@@ -163,12 +163,11 @@ public class tChemicalGameManager : MonoBehaviour
 	{
 		Camera	camera = tGameControl.Get().m_game3DCamera;
 		Vector3 screenPos = Input.mousePosition;
-		Vector3	pos = screenPos;
 		
 		Ray		ray = new Ray(Vector3.zero, Vector3.up);
         RaycastHit hit = new RaycastHit();
 		
-		ray = camera.ScreenPointToRay(pos);
+		ray = camera.ScreenPointToRay(screenPos);
 		int layer = camera.cullingMask;
 		if (Physics.Raycast(ray, out hit, 15.0f, layer))
 		{

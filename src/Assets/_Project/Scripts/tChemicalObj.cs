@@ -356,14 +356,12 @@ public class tChemicalObj : tButton
 	
 	void CheckForFall()
 	{
-		tChemicalGameManager	manager = tChemicalGameManager.Get();
-		manager.CheckForFall();
+		tChemicalGameManager.Get().CheckForFall();
 	}
 	
 	void CheckForJoin()
 	{
-		tChemicalGameManager	manager = tChemicalGameManager.Get();
-		manager.CheckForJoin();
+		tChemicalGameManager.Get().CheckForJoin();
 	}
 	
 	public void Joined(bool bJoined)
