@@ -192,8 +192,8 @@ public class tLOObj : tButton
 
 	            case eSubState.Confined:
 	                {
-	                    m_snapX = (int)m_gridX;
-	                    m_snapY = (int)m_gridY;
+	                    m_snapX = m_gridX;
+	                    m_snapY = m_gridY;
 
 	                    tLOObj cell0 = gm.GetCell(m_gridX, m_gridY);
 	                    tLOObj cell1 = gm.GetCell(m_cell1ref.x, m_cell1ref.y);
