@@ -1104,11 +1104,11 @@ public class tWireGridManager : MonoBehaviour
 		
 		for (int i = 0; i < m_objs.Count; i++)
 		{
-			tWireObj spriteObj = m_objs [i];
-			if (spriteObj != null)
+			tWireObj wireObj = m_objs [i];
+			if (wireObj != null)
 			{
-				int colourNum = spriteObj.GetColour();
-				text += "Terminal," + colourNum + "," + spriteObj.m_x + "," + spriteObj.m_y + "\r\n";
+				int colourNum = wireObj.GetColour();
+				text += "Terminal," + colourNum + "," + wireObj.m_x + "," + wireObj.m_y + "\r\n";
 			}
 		}
 

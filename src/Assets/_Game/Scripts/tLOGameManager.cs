@@ -304,34 +304,34 @@ public class tLOGameManager : MonoBehaviour
 		// on editor, that means we should check if we have dragged on from the panel
 		if(tButtonManager.Get().m_droppedObject != null)
 		{
-			tLOObj potObj = tButtonManager.Get().m_droppedObject.GetComponent<tLOObj>();
+			tLOObj droppedObj = tButtonManager.Get().m_droppedObject.GetComponent<tLOObj>();
 
 			if(tGameControl.Get().m_bEditing)
 			{
-				if( potObj != null)
+				if( droppedObj != null)
 				{
-					tButton targBut = potObj.m_onTarget;
+					tButton targBut = droppedObj.m_onTarget;
 					if(targBut != null)
 					{
 						Vector3 tpos = targBut.transform.position;
 						tpos.z -= 2.0f;
-						potObj.transform.position = tpos;
-						SnapObjectToGrid(potObj);
+						droppedObj.transform.position = tpos;
+						SnapObjectToGrid(droppedObj);
 
-						if(m_objs.Contains(potObj) == false)
+						if(m_objs.Contains(droppedObj) == false)
 						{
-							m_objs.Add(potObj);
+							m_objs.Add(droppedObj);
 						}
 					}
 					else
 					{
 						// get rid of it
-						if( m_objs.Contains(potObj))
+						if( m_objs.Contains(droppedObj))
 						{
-							m_objs.Remove(potObj);
+							m_objs.Remove(droppedObj);
 						}
 
-						Destroy(potObj.gameObject);
+						Destroy(droppedObj.gameObject);
 
 					}
 
@@ -353,7 +353,7 @@ public class tLOGameManager : MonoBehaviour
 			}
 			else
 			{
-				m_movingPlug = potObj;
+				m_movingPlug = droppedObj;
 				m_bLockCheck = true;
 			}
 

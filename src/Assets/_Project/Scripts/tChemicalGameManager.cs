@@ -168,8 +168,8 @@ public class tChemicalGameManager : MonoBehaviour
         RaycastHit hit = new RaycastHit();
 		
 		ray = camera.ScreenPointToRay(screenPos);
-		int layer = camera.cullingMask;
-		if (Physics.Raycast(ray, out hit, 15.0f, layer))
+		int mask = camera.cullingMask;
+		if (Physics.Raycast(ray, out hit, 15.0f, mask))
 		{
 			GameObject go = hit.collider.gameObject;
 			

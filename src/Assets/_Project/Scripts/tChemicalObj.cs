@@ -251,21 +251,21 @@ public class tChemicalObj : tButton
 				break;
 				
 			case eSubState.Hover:
-				Vector3 iv = (mousePos - m_fingerOffset) - m_cell0Pos;
+				Vector3 delta = (mousePos - m_fingerOffset) - m_cell0Pos;
 				float deadZone = tChemicalGameManager.Get().GetDeadzone();
 				
-				if ((Mathf.Abs(iv.x) > 3.0f) || (Mathf.Abs(iv.y) > 3.0f))		// cancel drag...
+				if ((Mathf.Abs(delta.x) > 3.0f) || (Mathf.Abs(delta.y) > 3.0f))		// cancel drag...
 				{
 					m_state.SetMain((int) tButton.eState.Idle);
 					tChemicalGameManager.Get().m_mouseOnObj = null;
 				}
 				
 				m_moveDir = 0;
-				if (iv.x > deadZone)			// move right
+				if (delta.x > deadZone)			// move right
 				{
 					m_moveDir = 1;
 				}
-				else if (iv.x < -deadZone)		// move left
+				else if (delta.x < -deadZone)		// move left
 				{
 					m_moveDir = -1;
 				}
@@ -294,8 +294,8 @@ public class tChemicalObj : tButton
 				tChemicalObj targetCell1 = manager.GetCell(m_cell1ref.x, m_cell1ref.y);
 				
 				Vector3 pos = targetCell0.transform.localPosition;
-				iv = (mousePos - m_fingerOffset)- m_cell0Pos;
-				float t = iv.x;
+				delta = (mousePos - m_fingerOffset)- m_cell0Pos;
+				float t = delta.x;
 				
 				pos.x += (targetCell1.transform.localPosition.x - targetCell0.transform.localPosition.x) * Mathf.Abs(t);
 				
