@@ -278,8 +278,8 @@ public class tWireGridManager : MonoBehaviour
 	{
 		m_lineColours = new Color [12];
 		float r;
-		float b;
 		float g;
+		float b;
 		float rMin = 0.0f;
 		float rMax = 240.0f/ 256.0f;
 		float rMid = 100.0f / 256.0f;
@@ -292,36 +292,36 @@ public class tWireGridManager : MonoBehaviour
 			case 0:
 			{
 				r = rMin;
-				b = rMin;
-				g = rMid;
+				g = rMin;
+				b = rMid;
 			}
 			break;
 			case 1:
 			{
 				r = rMin;
-				b = rMid;
 				g = rMid;
+				b = rMid;
 			}
 			break;
 			case 2:
 			{
 				r = rMin;
-				b = rMid;
-				g = rMax;
+				g = rMid;
+				b = rMax;
 			}
 			break;
 			default:
 			{
 				r = rMin;
-				b = rMax;
-				g = rMid;
+				g = rMax;
+				b = rMid;
 			}
 			break;
 			}
 
-			m_lineColours [nIndex] = new Color (r, b, g, a);
-			m_lineColours [nIndex + 1] = new Color (g, r, b, a);
-			m_lineColours [nIndex + 2] = new Color (b, g, r, a);
+			m_lineColours [nIndex] = new Color (r, g, b, a);
+			m_lineColours [nIndex + 1] = new Color (b, r, g, a);
+			m_lineColours [nIndex + 2] = new Color (g, b, r, a);
 
 			nIndex += 3;
 		}
