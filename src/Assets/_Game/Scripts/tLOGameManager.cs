@@ -385,7 +385,6 @@ public class tLOGameManager : MonoBehaviour
 
 
         // make a grid of tles
-		int index = 0;
 		m_gridSize = m_gridWidth*m_gridHeight;
 		m_cells = new tLOObj[m_gridSize];
 
@@ -414,8 +413,6 @@ public class tLOGameManager : MonoBehaviour
 
 
 				SetCell(x,y, pfabObj);
-
-				index++;
 			}
 		}
 

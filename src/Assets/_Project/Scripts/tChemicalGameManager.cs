@@ -298,8 +298,6 @@ public class tChemicalGameManager : MonoBehaviour
 			}
 		}
 		
-		int i2 = 0;
-		
 		m_gridSize = m_gridWidth * m_gridHeight;
 		m_cells = new tChemicalObj[m_gridSize];
 		
@@ -325,8 +323,6 @@ public class tChemicalGameManager : MonoBehaviour
 				cell.SetGridPos(x, y);
 				cell.Setup(false);
 				SetCell(x, y, cell);
-				
-				i2++;
 			}
 		}
 		
