@@ -225,8 +225,7 @@ public class tWireGridManager : MonoBehaviour
 		Camera camera3D = tGameControl.Get().m_game3DCamera;
 
 		// Screen to world position
-		Vector3 inputVec = Input.mousePosition;
-		Vector3 mouseInput = inputVec;
+		Vector3 mouseInput = Input.mousePosition;
 
 		Ray ray = new Ray(Vector3.zero, Vector3.up);
 		RaycastHit hit = new RaycastHit();
@@ -279,8 +278,8 @@ public class tWireGridManager : MonoBehaviour
 	{
 		m_lineColours = new Color [12];
 		float r;
-		float b;
 		float g;
+		float b;
 		float rMin = 0.0f;
 		float rMax = 240.0f/ 256.0f;
 		float rMid = 100.0f / 256.0f;
@@ -293,36 +292,36 @@ public class tWireGridManager : MonoBehaviour
 			case 0:
 			{
 				r = rMin;
-				b = rMin;
-				g = rMid;
+				g = rMin;
+				b = rMid;
 			}
 			break;
 			case 1:
 			{
 				r = rMin;
-				b = rMid;
 				g = rMid;
+				b = rMid;
 			}
 			break;
 			case 2:
 			{
 				r = rMin;
-				b = rMid;
-				g = rMax;
+				g = rMid;
+				b = rMax;
 			}
 			break;
 			default:
 			{
 				r = rMin;
-				b = rMax;
-				g = rMid;
+				g = rMax;
+				b = rMid;
 			}
 			break;
 			}
 
-			m_lineColours [nIndex] = new Color (r, b, g, a);
-			m_lineColours [nIndex + 1] = new Color (g, r, b, a);
-			m_lineColours [nIndex + 2] = new Color (b, g, r, a);
+			m_lineColours [nIndex] = new Color (r, g, b, a);
+			m_lineColours [nIndex + 1] = new Color (b, r, g, a);
+			m_lineColours [nIndex + 2] = new Color (g, b, r, a);
 
 			nIndex += 3;
 		}
@@ -1105,11 +1104,11 @@ public class tWireGridManager : MonoBehaviour
 		
 		for (int i = 0; i < m_objs.Count; i++)
 		{
-			tWireObj spriteObj = m_objs [i];
-			if (spriteObj != null)
+			tWireObj wireObj = m_objs [i];
+			if (wireObj != null)
 			{
-				int colourNum = spriteObj.GetColour();
-				text += "Terminal," + colourNum + "," + spriteObj.m_x + "," + spriteObj.m_y + "\r\n";
+				int colourNum = wireObj.GetColour();
+				text += "Terminal," + colourNum + "," + wireObj.m_x + "," + wireObj.m_y + "\r\n";
 			}
 		}
 

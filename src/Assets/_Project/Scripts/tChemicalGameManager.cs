@@ -163,14 +163,13 @@ public class tChemicalGameManager : MonoBehaviour
 	{
 		Camera	camera = tGameControl.Get().m_game3DCamera;
 		Vector3 screenPos = Input.mousePosition;
-		Vector3	pos = screenPos;
 		
 		Ray		ray = new Ray(Vector3.zero, Vector3.up);
         RaycastHit hit = new RaycastHit();
 		
-		ray = camera.ScreenPointToRay(pos);
-		int layer = camera.cullingMask;
-		if (Physics.Raycast(ray, out hit, 15.0f, layer))
+		ray = camera.ScreenPointToRay(screenPos);
+		int mask = camera.cullingMask;
+		if (Physics.Raycast(ray, out hit, 15.0f, mask))
 		{
 			GameObject go = hit.collider.gameObject;
 			
@@ -299,8 +298,6 @@ public class tChemicalGameManager : MonoBehaviour
 			}
 		}
 		
-		int i2 = 0;
-		
 		m_gridSize = m_gridWidth * m_gridHeight;
 		m_cells = new tChemicalObj[m_gridSize];
 		
@@ -326,8 +323,6 @@ public class tChemicalGameManager : MonoBehaviour
 				cell.SetGridPos(x, y);
 				cell.Setup(false);
 				SetCell(x, y, cell);
-				
-				i2++;
 			}
 		}
 		
