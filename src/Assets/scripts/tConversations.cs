@@ -37,9 +37,9 @@ public class tConversations : MonoBehaviour
 		tConversation currentConversation = null;
 		
 		// each line is two bits
-		for(int layer=0;layer<lines.Length;layer++)
+		for(int i=0;i<lines.Length;i++)
 		{
-			string[] items = lines[layer].Split(new char[] { ',' }, 2);
+			string[] items = lines[i].Split(new char[] { ',' }, 2);
 			if ( items.Length == 2 )
 			{
 				if ( items[0].ToLower() == "conversation" )
