@@ -128,7 +128,7 @@ public class tDebugMenu : MonoBehaviour
 					if ( GUILayout.Button("Debug Log ("+(tLog.s_logTypes[(int)tLog.s_logType])+")"))
 					{
 						tLog.s_logType = (tLog.eType)((int)tLog.s_logType+1);
-						if ( (int)tLog.s_logType > 6 )
+						if ( (int)tLog.s_logType > (int)tLog.eType.Max )
 						{
 							tLog.s_logType = tLog.eType.Default;
 						}
