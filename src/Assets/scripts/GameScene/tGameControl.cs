@@ -568,9 +568,7 @@ public class tGameControl : MonoBehaviour
     {
         string gameTypeName = tGameData.Get().GetGameTypeName(m_gameType);
         string levelPath = "LevelData/" + gameTypeName;
-        string levelData = string.Format(levelPath + "/" + gameTypeName + "{0:00}", m_levelNum + 1);
-
-        return levelData;
+        return string.Format(levelPath + "/" + gameTypeName + "{0:00}", m_levelNum + 1);
     }
 
     public void LoadLevelData()
@@ -583,7 +581,7 @@ public class tGameControl : MonoBehaviour
         {
             TextAsset textAsset = (TextAsset)Resources.Load(path);
 
-            if ((bool)textAsset)
+            if (textAsset)
             {
                 m_levelData = textAsset.text;
             }
