@@ -276,12 +276,12 @@ public class tGameData : MonoBehaviour
         float requiredLevels = (float)m_chapters[(int)chapter].GetRequiredLevels();
         float completedPuzzles = (float)m_chapters[(int)chapter].GetNumCompletedPuzzles();
         
-        float completedFraction = 1.0f - (completedPuzzles / requiredLevels);
-        if (completedFraction > 1.0f)
+        float fractionLeft = 1.0f - (completedPuzzles / requiredLevels);
+        if (fractionLeft > 1.0f)
         {
-            completedFraction = 1.0f;
+            fractionLeft = 1.0f;
         }
-        return completedFraction;
+        return fractionLeft;
     }
 
     public float GetFractionComplete(eChapter chapter)
@@ -305,16 +305,16 @@ public class tGameData : MonoBehaviour
     {
         int numLevels = m_chapters[(int)chapter].GetNumPuzzles();
 
-        int numChecked = 0;
+        int numOfType = 0;
         for (int i = 0; i < numLevels; i++)
         {
             if (m_chapters[(int)chapter].GetPuzzleID(i).m_gameType == type)
             {
-                numChecked++;
+                numOfType++;
             }
         }
 
-        return numChecked;
+        return numOfType;
     }
 
     public tPuzzleID GetFirstPuzzleOfType(eChapter chapter, eGameType type)
@@ -326,16 +326,16 @@ public class tGameData : MonoBehaviour
     {
         int numLevels = m_chapters[(int)chapter].GetNumPuzzles();
 
-        int numChecked = 0;
+        int numOfType = 0;
         for (int i = 0; i < numLevels; i++)
         {
             if (m_chapters[(int)chapter].GetPuzzleID(i).m_gameType == type)
             {
-                if (numChecked == index)
+                if (numOfType == index)
                 {
                     return m_chapters[(int)chapter].GetPuzzleID(i);
                 }
-                numChecked++;
+                numOfType++;
             }
         }
         return null;
@@ -355,20 +355,18 @@ public class tGameData : MonoBehaviour
             intTime = intTime % 60;
         }
         
-        string timeString = string.Format("{0}:{1:00}", minutes, intTime);
-
-        return timeString;
+        return string.Format("{0}:{1:00}", minutes, intTime);
     }
 
     void LoadLevelsFile()
     {
         m_levelsData = null;
 
-        string levelsFound = "LevelData/levels";
+        string levelsPath = "LevelData/levels";
 
         if (m_levelsData == null)
         {
-            TextAsset levelsFile = (TextAsset)Resources.Load(levelsFound);
+            TextAsset levelsFile = (TextAsset)Resources.Load(levelsPath);
             if (levelsFile)
             {
                 m_levelsData = levelsFile.text;
@@ -700,10 +698,10 @@ public class tGameData : MonoBehaviour
                     bool allChaptersComplete = true;
                     for (int i = 0; i < GetNumChapters(); i++)
                     {
-                        int numCompletedPuzzles_ime = m_chapters[i].GetNumCompletedPuzzles();
+                        int numCompletedInChapter = m_chapters[i].GetNumCompletedPuzzles();
                         int numPuzzles = m_chapters[i].GetNumPuzzles();
 
-                        if (numCompletedPuzzles_ime < numPuzzles)
+                        if (numCompletedInChapter < numPuzzles)
                         {
                             allChaptersComplete = false;
                         }
