@@ -146,8 +146,8 @@ public class tMapScreen : MonoBehaviour
 		float camRangeX = m_cameraMaxX - m_cameraMinX;
 		float xCam = m_cameraMinX + (camRangeX * sx);
 
-		camRangeX = m_cameraMaxY - m_cameraMinY;
-		float yCam = m_cameraMinY + (camRangeX * sy);
+		float camRangeY = m_cameraMaxY - m_cameraMinY;
+		float yCam = m_cameraMinY + (camRangeY * sy);
 
 		switch (m_parallaxMode)
 		{

@@ -26,7 +26,7 @@ public class tTypeButton : MonoBehaviour
 	void Update() 
 	{
 		float v;
-		float sm = 1.0f;
+		float scale = 1.0f;
 		float mag = 0.2f;
 	
 		m_state.Update();
@@ -34,7 +34,7 @@ public class tTypeButton : MonoBehaviour
 		switch ((eState)m_state.GetMain())
 		{
 			case eState.Deselected:
-				sm = 1.0f - mag;
+				scale = 1.0f - mag;
 				if (m_bSelected)
 				{
 					m_state.SetMain((int)eState.Selecting);
@@ -48,11 +48,11 @@ public class tTypeButton : MonoBehaviour
 					v = 1.0f;
 					m_state.SetMain((int)eState.Selected);
 				}
-				sm = (1.0f - mag) + (v * (mag * 2.0f));
+				scale = (1.0f - mag) + (v * (mag * 2.0f));
 				break;
 
 			case eState.Selected:
-				sm = 1.0f + mag;
+				scale = 1.0f + mag;
 				if (!m_bSelected)
 				{
 					m_state.SetMain((int)eState.Deselecting);
@@ -66,11 +66,11 @@ public class tTypeButton : MonoBehaviour
 					v = 1.0f;
 					m_state.SetMain((int)eState.Deselected);
 				}
-				sm = (1.0f + mag) - (v * (mag * 2.0f));
+				scale = (1.0f + mag) - (v * (mag * 2.0f));
 				break;
 		}
 		
-		transform.localScale = new Vector3(sm, sm, 1.0f);
+		transform.localScale = new Vector3(scale, scale, 1.0f);
 	}
 	
 	public void SetUp(tGameData.eChapter chapter)
