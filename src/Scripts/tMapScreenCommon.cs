@@ -453,7 +453,7 @@ public class tMapScreenCommon : MonoBehaviour
 	
 	void OnLevelButtonClicked(tButton button)
 	{
-		tLevelButton levelButton = button.GetComponent<tLevelButton> () as tLevelButton;
+		tLevelButton levelButton = button.GetComponent<tLevelButton> ();
 		if (levelButton != null)
 		{
 			tPuzzleID puzzleID = levelButton.GetPuzzleID();

@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class tMarkers : MonoBehaviour 
 {
-	public GameObject[] m_buttPos = new GameObject[6];
-	public GameObject[] m_markers = new GameObject[6];
+	public GameObject[] m_buttPos = new GameObject[(int)tGameData.eGameType.Max];
+	public GameObject[] m_markers = new GameObject[(int)tGameData.eGameType.Max];
 
 	public GameObject GetButtPos(tGameData.eGameType puzzleType)
 	{

@@ -352,7 +352,7 @@ public class tPlayer : MonoBehaviour
 	public bool UnlockChapter(tGameData.eChapter chapter)
 	{
 		int old = m_chaptersUnlocked;
-		m_chaptersUnlocked |= (1 << ((int)chapter & 31));
+		m_chaptersUnlocked |= (1 << (int)chapter);
 		return (m_chaptersUnlocked == old) ? false : true;
 	}
 
@@ -394,7 +394,7 @@ public class tPlayer : MonoBehaviour
 
 	public void AwardItem(tGameData.eChapter chapter)
 	{
-		m_itemsUnlocked |= (1 << ((int)chapter & 31));
+		m_itemsUnlocked |= (1 << (int)chapter);
 	}
 
 	public bool ItemAwarded(tGameData.eChapter chapter)
