@@ -31,7 +31,7 @@ public class tBlueprintControl : MonoBehaviour
 	public void Open()
 	{
 		// How much of the chapter is left before the next unlocks.
-		float left = Mathf.Max(0.0f, tGameData.Get().GetUnlockedPercentage(tPlayer.Get().GetCurrentChapter()));
+		float left = Mathf.Max(0.0f, tGameData.Get().GetFractionLeftToUnlock(tPlayer.Get().GetCurrentChapter()));
 		m_percentText.SetString(Mathf.RoundToInt(left * 100.0f) + "%");
 		m_targetState = eState.Open;
 	}

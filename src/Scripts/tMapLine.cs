@@ -104,7 +104,7 @@ public class tMapLine : MonoBehaviour
 		
 		// Rotation.
 		float radAngle = -Mathf.Atan2(diff.x, diff.y);
-		float degAngle = radAngle * 57.29578f;
+		float degAngle = radAngle * Mathf.Rad2Deg;
 		m_lineObjs[line].transform.localRotation = Quaternion.Euler(new Vector3(0,0,degAngle));
 	}
 	

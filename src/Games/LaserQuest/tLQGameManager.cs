@@ -441,7 +441,7 @@ public class tLQGameManager : MonoBehaviour
 		Vector3 delta = toCell.transform.localPosition - fromCell.transform.localPosition;
 		beam.transform.localPosition = fromCell.transform.localPosition + delta * 0.5f;
 		float angle = -Mathf.Atan2(delta.x, delta.y);
-		angle *= 57.29578f;
+		angle *= Mathf.Rad2Deg;
 		beam.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, angle));
 		float lengthScale = delta.magnitude / this.m_laserScaleModifier;
 		beam.transform.localScale = new Vector3(4f, lengthScale, 1f);

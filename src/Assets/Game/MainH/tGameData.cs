@@ -271,7 +271,7 @@ public class tGameData : MonoBehaviour
         return unlockedNewChapter;
     }
 
-    public float GetUnlockedPercentage(eChapter chapter)
+    public float GetFractionLeftToUnlock(eChapter chapter)
     {
         float requiredLevels = (float)m_chapters[(int)chapter].GetRequiredLevels();
         float completedPuzzles = (float)m_chapters[(int)chapter].GetNumCompletedPuzzles();
