@@ -766,16 +766,7 @@ public class tLQGameManager : MonoBehaviour
 				if (obj.m_onTarget != null)
 				{
 					tLQObj cell = obj.m_onTarget.GetComponent<tLQObj>();
-					buffer = string.Concat(new object[]
-					{
-						buffer,
-						cell.GetGridX(),
-						",",
-						cell.GetGridY(),
-						",",
-						this.m_objs[i].GetRotation(),
-						"\r\n"
-					});
+					buffer = buffer + cell.GetGridX() + "," + cell.GetGridY() + "," + this.m_objs[i].GetRotation() + "\r\n";
 				}
 				else
 				{
